@@ -1,0 +1,169 @@
+// Stand-in for the Unity engine: objects, components, their lifecycle and the serializer's defaults.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum FindObjectsInactive { Exclude, Include }
+
+    public class Object
+    {
+        public virtual string name { get; set; } = "";
+        [NonSerialized] internal bool destroyed;
+
+        // As in Unity, a destroyed object compares equal to null.
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = a is null || a.destroyed, bn = b is null || b.destroyed;
+            return an || bn ? an && bn : ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public override bool Equals(object other) => ReferenceEquals(this, other);
+        public override int GetHashCode() => base.GetHashCode();
+        public override string ToString() => name;
+
+        public static GameObject Instantiate(GameObject original, Transform parent) => Engine.Clone(original, parent);
+
+        // Takes effect at the end of the frame.
+        public static void Destroy(Object obj)
+        {
+            if (obj != null) Engine.doomed.Add(obj);
+        }
+
+        public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive) where T : Object
+        {
+            List<T> found = new List<T>();
+            foreach (GameObject go in Engine.All())
+                if (findObjectsInactive == FindObjectsInactive.Include || go.live)
+                    foreach (Component c in go.components)
+                        if (c is T t) found.Add(t);
+            return found.ToArray();
+        }
+    }
+
+    public sealed class GameObject : Object
+    {
+        [NonSerialized] internal bool self = true, live;
+        [NonSerialized] internal List<Component> components = new List<Component>();
+        [NonSerialized] readonly Transform root;
+
+        // Every object gets a RectTransform; a new object is an active root of the scene.
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            root = new RectTransform();
+            Attach(root);
+            Engine.roots.Add(root);
+            live = true;
+            foreach (Type t in components) AddComponent(t);
+        }
+
+        public Transform transform => root;
+        public GameObject gameObject => this;
+        public bool activeSelf => self;
+        public bool activeInHierarchy => self && !destroyed && (root.parentT is null || root.parentT.gameObject.activeInHierarchy);
+
+        public void SetActive(bool value)
+        {
+            if (self == value) return;
+            self = value;
+            Engine.Refresh(this);
+        }
+
+        internal void Attach(Component c)
+        {
+            c.gameObject = this;
+            components.Add(c);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type type)
+        {
+            if (typeof(Transform).IsAssignableFrom(type)) return root;
+            Component c = (Component)Activator.CreateInstance(type, true);
+            Engine.Serialize(c);
+            Attach(c);
+            if (live) Engine.Wake(c);
+            return c;
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component c in components)
+                if (c is T t) return t;
+            return default;
+        }
+
+        // Without includeInactive, objects switched off themselves are skipped.
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            if (!includeInactive && !self) return default;
+            T found = GetComponent<T>();
+            if (found != null) return found;
+            foreach (Transform child in root.children)
+            {
+                found = child.gameObject.GetComponentInChildren<T>(includeInactive);
+                if (found != null) return found;
+            }
+            return default;
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = root; t is not null; t = t.parentT)
+            {
+                T found = t.gameObject.GetComponent<T>();
+                if (found != null) return found;
+            }
+            return default;
+        }
+    }
+
+    public class Component : Object
+    {
+        [NonSerialized] public GameObject gameObject;
+        public Transform transform => gameObject.transform;
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool on = true;
+        [NonSerialized] internal bool awoken, started;
+
+        public bool enabled
+        {
+            get => on;
+            set
+            {
+                if (on == value) return;
+                on = value;
+                if (gameObject.live && awoken) Engine.Call(this, value ? "OnEnable" : "OnDisable");
+            }
+        }
+        public bool isActiveAndEnabled => on && gameObject.live;
+    }
+
+    public class MonoBehaviour : Behaviour { }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject
+        {
+            T o = (T)Activator.CreateInstance(typeof(T), true);
+            o.name = typeof(T).Name;
+            Engine.Serialize(o);
+            return o;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines, int maxLines) { } }
+    public sealed class CreateAssetMenuAttribute : Attribute { public string fileName; public string menuName; }
+    public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+}

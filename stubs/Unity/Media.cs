@@ -1,0 +1,163 @@
+// Stand-in for the Unity engine: placeholder assets, audio, cameras, canvases, 2D light and video.
+// Nothing is drawn or heard: audio sources keep the clips they played, video players keep time.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Sprite : Object { }
+
+    public class AudioClip : Object
+    {
+        public float length;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public bool loop;
+        [NonSerialized] public List<AudioClip> played = new List<AudioClip>();
+        bool playing;
+
+        public bool isPlaying => playing;
+
+        public void Play()
+        {
+            playing = clip != null;
+            if (playing) played.Add(clip);
+        }
+
+        public void Stop() => playing = false;
+
+        public void PlayOneShot(AudioClip c)
+        {
+            played.Add(c);
+            Console.WriteLine("(sound: " + c.name + ")");
+        }
+    }
+
+    public static class AudioListener
+    {
+        public static bool pause;
+    }
+
+    public class Camera : Behaviour { }
+
+    public class Canvas : Behaviour
+    {
+        public Camera worldCamera;
+
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                for (Transform t = transform.parent; t is not null; t = t.parent)
+                {
+                    Canvas c = t.gameObject.GetComponent<Canvas>();
+                    if (c is not null) root = c;
+                }
+                return root;
+            }
+        }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool blocksRaycasts = true;
+        public bool interactable = true;
+    }
+}
+
+namespace UnityEngine.Rendering.Universal
+{
+    public class Light2D : Behaviour
+    {
+        public float intensity = 1f;
+    }
+}
+
+namespace UnityEngine.Video
+{
+    public class VideoClip : Object
+    {
+        public double length;
+        public double frameRate = 30.0;
+        public ulong frameCount => (ulong)(length * frameRate);
+    }
+
+    // Keeps the time of its clip: a playing player advances by the frame's deltaTime; at the end it
+    // loops or stops, and raises loopPointReached.
+    public class VideoPlayer : Behaviour
+    {
+        public delegate void EventHandler(VideoPlayer source);
+        public event EventHandler loopPointReached;
+        public bool isLooping;
+
+        VideoClip videoClip;
+        bool prepared, playing;
+        double t;
+
+        public VideoClip clip
+        {
+            get => videoClip;
+            set
+            {
+                videoClip = value;
+                Stop();
+            }
+        }
+
+        public bool isPrepared => prepared;
+        public bool isPlaying => playing;
+        public double time { get => t; set => t = value; }
+        public double length => videoClip == null ? 0.0 : videoClip.length;
+        public ulong frameCount => videoClip == null ? 0UL : videoClip.frameCount;
+        double Rate => videoClip == null ? 30.0 : videoClip.frameRate;
+
+        public long frame
+        {
+            get => (long)(t * Rate);
+            set => t = value / Rate;
+        }
+
+        public void Prepare() => prepared = videoClip != null;
+
+        public void Play()
+        {
+            Prepare();
+            playing = prepared;
+        }
+
+        public void Pause()
+        {
+            Prepare();
+            playing = false;
+        }
+
+        public void Stop()
+        {
+            playing = false;
+            prepared = false;
+            t = 0.0;
+        }
+
+        void OnDisable() => Stop();
+
+        internal void Advance(float dt)
+        {
+            if (!playing) return;
+            t += dt;
+            if (t < length) return;
+            if (isLooping) t -= length;
+            else
+            {
+                t = length;
+                playing = false;
+            }
+            loopPointReached?.Invoke(this);
+        }
+    }
+}

@@ -1,0 +1,46 @@
+// Drives the game as a player would, through the example's commands.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+    // A fresh run at the main menu; the engine's global state is left as a previous test may have
+    // left it, so only what a new process would have is put back.
+    public static void MainMenu()
+    {
+        Time.timeScale = 1f;
+        AudioListener.pause = false;
+        Engine.exceptions = 0;
+        Program.Start();
+    }
+
+    // New investigation, the intro video skipped, the newspaper and the case title passed.
+    public static void Desktop()
+    {
+        MainMenu();
+        Do("click NewGameButton", "wait 2", "key Return", "wait 2", "key Return", "wait 6");
+    }
+
+    // Runs the commands and returns what they printed, the log included.
+    public static string Do(params string[] commands)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            foreach (string c in commands) log.Write(Program.Run(c));
+        }
+        finally { Console.SetOut(console); }
+        Assert.Equal(0, Engine.exceptions);
+        return log.ToString();
+    }
+
+    public static T Get<T>(string name) => Program.Find(name).GetComponent<T>();
+}
