@@ -24,7 +24,7 @@ public static class Play
     public static void Desktop()
     {
         MainMenu();
-        Do("click NewGameButton", "wait 2", "key Return", "wait 2", "key Return", "wait 6");
+        Do("click NewGameButton", "wait 2", "key Return", "wait 2", "key Return", "wait 7");
     }
 
     // Runs the commands and returns what they printed, the log included.
