@@ -247,7 +247,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static bool GetMouseButtonDown(int button) => down[button];
         public static bool GetMouseButtonUp(int button) => up[button];
-        public static bool GetMouseButton(int button) => held[button];
 
         internal static void Clear()
         {

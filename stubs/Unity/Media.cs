@@ -28,8 +28,6 @@ namespace UnityEngine
             if (playing) played.Add(clip);
         }
 
-        public void Stop() => playing = false;
-
         public void PlayOneShot(AudioClip c)
         {
             played.Add(c);
@@ -67,7 +65,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool blocksRaycasts = true;
-        public bool interactable = true;
     }
 }
 
