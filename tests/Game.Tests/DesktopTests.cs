@@ -2,18 +2,17 @@
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
 using Xunit;
+using static Play;
 
 public class DesktopTests
 {
     // A new game whose senior investigator has been answered, so the materials are on the desktop.
     static string Materials()
     {
-        Play.Desktop();
-        return Play.Do("wait 25", "click Reply0Button", "wait 3", "show");
+        Play.Materials();
+        return Play.Do("wait 2", "show");
     }
 
-    static void Has(string shown, params string[] parts) { foreach (string p in parts) Assert.Contains(p, shown); }
-    static void Lacks(string shown, params string[] parts) { foreach (string p in parts) Assert.DoesNotContain(p, shown); }
     static bool Above(string shown, string top, string below) => shown.IndexOf(top) > shown.IndexOf(below);
     static float Light() => Play.Get<Light2D>("RoomLight").intensity;
 

@@ -5,20 +5,19 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Rendering.Universal;
 using Xunit;
+using static Play;
 
 public class MaterialsTests
 {
     // The desktop after the senior investigator's reply, when the folders are shown.
     static void Desk()
     {
-        Play.Desktop();
-        Has(Show("wait 20", "click Reply0Button", "wait 10"), "[CamerasFolder]");
+        Play.Materials();
+        Has(Show(), "[CamerasFolder]");
     }
 
     // Runs the commands, then show.
     static string Show(params string[] commands) => Play.Do(commands.Append("show").ToArray());
-    static void Has(string shown, params string[] parts) { foreach (string p in parts) Assert.Contains(p, shown); }
-    static void Lacks(string shown, params string[] parts) { foreach (string p in parts) Assert.DoesNotContain(p, shown); }
     static int Count(string name) => Engine.All().Count(go => go.name == name && go.activeInHierarchy);
     static string Sprite(string name) => Play.Get<Image>(name).sprite.name;
 

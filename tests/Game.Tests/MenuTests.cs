@@ -1,9 +1,9 @@
 // Main menu, settings, quit, intro, pause menu, music and sounds, driven through the example's commands.
 using System.IO;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Video;
 using Xunit;
+using static Play;
 
 public class MenuTests
 {
@@ -18,7 +18,6 @@ public class MenuTests
 
     static float Volume(string name) => Play.Get<AudioSource>(name).volume;
     static float Overlay() => Play.Get<CanvasGroup>("FadeOverlay").alpha;
-    static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
     [Fact]
     public void NewInvestigationFadesTheMenuAndMusicOutInRealTimeIgnoringClicksThenLoadsTheGame()
@@ -178,8 +177,8 @@ public class MenuTests
         Assert.Contains("(sound: click)", Play.Do("click SettingsButton"));
         Assert.Contains("(sound: click)", Play.Do("click BackButton"));
 
-        Play.Desktop();
-        Play.Do("wait 15", "click Reply0Button", "wait 10", "click WitnessesFolder", "click Witness1File", "wait 0.5");
+        Play.Materials();
+        Play.Do("click WitnessesFolder", "click Witness1File", "wait 0.5");
         string two = Play.Do("click StatementText 0.5 0.7", "click StatementText 0.5 0.3");
         Assert.Equal(2, Count(two, "Показание отмечено"));
         Assert.Equal(1, Count(two, "(sound: pen)"));
@@ -206,8 +205,8 @@ public class MenuTests
     [Fact]
     public void AVideoPausedBeforeThePauseMenuStaysPausedAfterContinue()
     {
-        Play.Desktop();
-        Play.Do("wait 15", "click Reply0Button", "wait 10", "click CamerasFolder", "click Camera1File", "wait 1");
+        Play.Materials();
+        Play.Do("click CamerasFolder", "click Camera1File", "wait 1");
         Play.Do("click PlayPauseButton", "key Escape", "key Escape", "wait 1");
         Assert.False(Play.Get<VideoPlayer>("Screen").isPlaying);
         Assert.Contains("TimeText: 00:01 / 01:00", Play.Do("show"));

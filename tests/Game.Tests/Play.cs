@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,25 @@ public static class Play
         MainMenu();
         Do("click NewGameButton", "wait 2", "key Return", "wait 2", "key Return", "wait 7");
     }
+
+    // The senior investigator answered and the messenger idle: the materials are on the desktop.
+    public static void Materials()
+    {
+        Desktop();
+        Reply();
+    }
+
+    public static void Reply()
+    {
+        for (int i = 0; i < 60 && !Do("show").Contains("[Reply0Button]"); i++) Do("wait 0.5");
+        Do("click Reply0Button");
+        while (Get<Messenger>("Messenger").Busy()) Do("wait 0.5");
+        Do("wait 0.1");
+    }
+
+    public static void Has(string shown, params string[] parts) { foreach (string p in parts) Assert.Contains(p, shown); }
+    public static void Lacks(string shown, params string[] parts) { foreach (string p in parts) Assert.DoesNotContain(p, shown); }
+    public static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
     // Runs the commands and returns what they printed, the log included.
     public static string Do(params string[] commands)

@@ -2,28 +2,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class VerdictTests
 {
-    // A new game up to the desktop's folders: the senior investigator's question answered.
-    static void Desk()
-    {
-        Play.Desktop();
-        Reply();
-    }
-
-    static void Reply()
-    {
-        for (int i = 0; i < 60 && !Play.Do("show").Contains("[Reply0Button]"); i++) Play.Do("wait 0.5");
-        Play.Do("click Reply0Button");
-        while (Play.Get<Messenger>("Messenger").Busy()) Play.Do("wait 0.5");
-        Play.Do("wait 0.1");
-    }
-
     // Marks statement lines: file 1 Соседка (5 lines), 2 Курьер (4 lines); line i is the i-th band.
     static void Witness(int file, int lines, params int[] marked)
     {
@@ -36,13 +21,12 @@ public class VerdictTests
     static void Board() => Play.Do("click VerdictButton", "click ConfirmYes", "wait 1");
     static string Pin(int card, string target) =>
         Play.Do("point EntryCard(Clone)#" + card, "down", "point " + target, "up", "wait 0.1");
-    static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
     static string Line(string text, string start) => text.Split('\n').FirstOrDefault(l => l.StartsWith(start));
 
     [Fact]
     public void VerdictButtonNeedsEvidenceAndTheBoardPinsAndFreesStickers()
     {
-        Desk();
+        Play.Materials();
         string shown = Play.Do("click VerdictButton", "show");
         Assert.DoesNotContain("[VerdictButton]", shown);
         Assert.DoesNotContain("ConfirmText", shown);
@@ -80,7 +64,7 @@ public class VerdictTests
     [Fact]
     public void BlackoutBlocksTheVerdictAndTheDeathCountdownRunsOnTheBoard()
     {
-        Desk();
+        Play.Materials();
         Witness(2, 4, 3);
         Story story = Play.Get<Story>("Story");
         for (int i = 0; i < 900 && !story.IsDark(); i++) Play.Do("wait 1");
@@ -101,7 +85,7 @@ public class VerdictTests
     [Fact]
     public void GuiltyWithAPairGivesEnding0ThroughBothSlidesByEnterToTheEndPanel()
     {
-        Desk();
+        Play.Materials();
         Witness(2, 4, 3);
         Lanskaya3();
         Board();
@@ -135,7 +119,7 @@ public class VerdictTests
     [InlineData(3, false, "Вы ошиблись", "wrong_voronov ending_wrong_2")]
     public void TheFourEndingsWithTheirSlidesTurnedBySlideTime(int ending, bool late, string title, string slides)
     {
-        Desk();
+        Play.Materials();
         Witness(2, 4, 3);
         Lanskaya3();
         if (ending == 2) Camera1Moment0(); // a false lead costs a point
@@ -167,7 +151,7 @@ public class VerdictTests
         Play.Do("click NewGameButton", "wait 2", "key Return", "wait 2", "key Return");
         while (Intro.playing) Play.Do("wait 0.02");
         float start = Time.time;
-        Reply();
+        Play.Reply();
         Camera1Moment0();
         Lanskaya3();
         Witness(2, 4, 3);
@@ -189,7 +173,7 @@ public class VerdictTests
     [Fact]
     public void AFullSuspectRejectsADropAndItsStickersOverlapInARowWithTheHoveredOnTop()
     {
-        Desk();
+        Play.Materials();
         Witness(1, 5, 1, 3, 4);
         Witness(2, 4, 1, 3);
         Camera1Moment0();
@@ -215,7 +199,7 @@ public class VerdictTests
     [Fact]
     public void AnEntryAlreadyPinnedCannotBeDraggedAgain()
     {
-        Desk();
+        Play.Materials();
         Witness(2, 4, 3);
         Board();
         Pin(1, "Suspect2Card");
