@@ -43,10 +43,9 @@ namespace UnityEngine
                 }
             foreach (Behaviour b in list)
                 if (b.started && b.isActiveAndEnabled) Call(b, "Update");
-            foreach (Behaviour b in Behaviours())
-                if (b is VideoPlayer v) v.Advance(Time.deltaTime);
-            foreach (Behaviour b in Behaviours())
-                if (b is VerticalLayoutGroup g) g.Rebuild();
+            list = Behaviours();
+            foreach (VideoPlayer v in list.OfType<VideoPlayer>()) v.Advance(Time.deltaTime);
+            foreach (VerticalLayoutGroup g in list.OfType<VerticalLayoutGroup>()) g.Rebuild();
             foreach (Object o in doomed.ToArray())
                 if (o is GameObject go) Kill(go);
                 else if (o is Component c) c.gameObject.components.Remove(c);
