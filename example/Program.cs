@@ -56,7 +56,7 @@ public static class Program
         return "unknown command: " + w[0] + "\n";
     }
 
-    static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
     public static void Wait(float seconds)
     {

@@ -19,10 +19,10 @@ public static class Scenes
 
     public static void Load(string name)
     {
-        var canvas = new GameObject("Canvas");
+        GameObject canvas = new GameObject("Canvas");
         canvas.SetActive(false);
         canvas.AddComponent<Canvas>();
-        var rt = (RectTransform)canvas.transform;
+        RectTransform rt = (RectTransform)canvas.transform;
         rt.pivot = new Vector2(0.5f, 0.5f);
         rt.sizeDelta = new Vector2(1920, 1080);
         rt.anchoredPosition = new Vector2(960, 540);
@@ -34,19 +34,21 @@ public static class Scenes
 
     // ---------- helpers ----------
 
-    static void Set(object target, string field, object value) =>
+    static void Set(object target, string field, object value)
+    {
         target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+    }
 
-    static Vector2 V(float x, float y) => new Vector2(x, y);
-    static RectTransform RT(Component c) => (RectTransform)c.transform;
+    static Vector2 Vector(float x, float y) { return new Vector2(x, y); }
+    static RectTransform RectOf(Component c) { return (RectTransform)c.transform; }
 
     // x, y: centre of the object measured from the parent's bottom-left corner
     static GameObject Make(string name, Transform parent, float x, float y, float w, float h)
     {
-        var go = new GameObject(name);
+        GameObject go = new GameObject(name);
         go.transform.SetParent(parent, false);
-        Anchor((RectTransform)go.transform, Vector2.zero, Vector2.zero, V(0.5f, 0.5f), V(w, h));
-        ((RectTransform)go.transform).anchoredPosition = V(x, y);
+        Anchor((RectTransform)go.transform, Vector2.zero, Vector2.zero, Vector(0.5f, 0.5f), Vector(w, h));
+        ((RectTransform)go.transform).anchoredPosition = Vector(x, y);
         return go;
     }
 
@@ -59,54 +61,87 @@ public static class Scenes
         rt.sizeDelta = size;
     }
 
-    static void Stretch(RectTransform rt) => Anchor(rt, Vector2.zero, Vector2.one, V(0.5f, 0.5f), Vector2.zero);
-    static void TopStretch(RectTransform rt, float inset, float h) => Anchor(rt, V(0, 1), V(1, 1), V(0.5f, 1), V(-inset, h));
+    static void Stretch(RectTransform rt)
+    {
+        Anchor(rt, Vector2.zero, Vector2.one, Vector(0.5f, 0.5f), Vector2.zero);
+    }
+
+    static void TopStretch(RectTransform rt, float inset, float h)
+    {
+        Anchor(rt, Vector(0, 1), Vector(1, 1), Vector(0.5f, 1), Vector(-inset, h));
+    }
+
     static RectTransform Corner(Component c, float size)
     {
-        Anchor(RT(c), Vector2.one, Vector2.one, Vector2.one, V(size, size));
-        return RT(c);
+        Anchor(RectOf(c), Vector2.one, Vector2.one, Vector2.one, Vector(size, size));
+        return RectOf(c);
     }
 
     static GameObject Full(string name, Transform parent)
     {
-        var go = Make(name, parent, 0, 0, 0, 0);
+        GameObject go = Make(name, parent, 0, 0, 0, 0);
         Stretch((RectTransform)go.transform);
         return go;
     }
 
-    static T Obj<T>(string name, Transform parent) where T : Component => Make(name, parent, 0, 0, 0, 0).AddComponent<T>();
-
-    static Image Img(GameObject go, Color c)
+    static T MakeHolder<T>(string name, Transform parent) where T : Component
     {
-        var i = go.AddComponent<Image>();
+        return Make(name, parent, 0, 0, 0, 0).AddComponent<T>();
+    }
+
+    static Image MakeImage(GameObject go, Color c)
+    {
+        Image i = go.AddComponent<Image>();
         i.color = c;
         return i;
     }
 
-    static Image Img(string name, Transform parent, Color c, float x, float y, float w, float h) => Img(Make(name, parent, x, y, w, h), c);
-    static Image FullImg(string name, Transform parent, Color c) => Img(Full(name, parent), c);
-
-    static TMP_Text Text(string name, Transform parent, string text, float x, float y, float w, float h, Color? color = null)
+    static Image MakeImage(string name, Transform parent, Color c, float x, float y, float w, float h)
     {
-        var t = Make(name, parent, x, y, w, h).AddComponent<TMP_Text>();
+        return MakeImage(Make(name, parent, x, y, w, h), c);
+    }
+
+    static Image MakeFullImage(string name, Transform parent, Color c)
+    {
+        return MakeImage(Full(name, parent), c);
+    }
+
+    static TMP_Text Text(string name, Transform parent, string text, float x, float y, float w, float h)
+    {
+        return Text(name, parent, text, x, y, w, h, Color.white);
+    }
+
+    static TMP_Text Text(string name, Transform parent, string text, float x, float y, float w, float h, Color color)
+    {
+        TMP_Text t = Make(name, parent, x, y, w, h).AddComponent<TMP_Text>();
         t.text = text;
-        t.color = color ?? Color.white;
+        t.color = color;
         t.raycastTarget = false;
         return t;
     }
 
-    static TMP_Text FullText(string name, Transform parent, string text, Color? color = null)
+    static TMP_Text FullText(string name, Transform parent, string text)
     {
-        var t = Text(name, parent, text, 0, 0, 0, 0, color);
-        Stretch(RT(t));
+        return FullText(name, parent, text, Color.white);
+    }
+
+    static TMP_Text FullText(string name, Transform parent, string text, Color color)
+    {
+        TMP_Text t = Text(name, parent, text, 0, 0, 0, 0, color);
+        Stretch(RectOf(t));
         return t;
     }
 
-    static Button Btn(string name, Transform parent, string label, float x, float y, float w, float h, UnityAction click, Color? color = null)
+    static Button MakeButton(string name, Transform parent, string label, float x, float y, float w, float h, UnityAction click)
     {
-        var go = Make(name, parent, x, y, w, h);
-        Img(go, color ?? ButtonColor);
-        var b = go.AddComponent<Button>();
+        return MakeButton(name, parent, label, x, y, w, h, click, ButtonColor);
+    }
+
+    static Button MakeButton(string name, Transform parent, string label, float x, float y, float w, float h, UnityAction click, Color color)
+    {
+        GameObject go = Make(name, parent, x, y, w, h);
+        MakeImage(go, color);
+        Button b = go.AddComponent<Button>();
         if (label != null) FullText(name + "Text", go.transform, label);
         if (click != null) b.onClick.AddListener(click);
         return b;
@@ -115,14 +150,14 @@ public static class Scenes
     static Slider MakeSlider(string name, Transform parent, string label, float y, UnityAction<float> changed)
     {
         Text(name + "Label", parent, label, 640, y, 360, 50);
-        var s = Img(name, parent, ButtonColor, 1100, y, 500, 40).gameObject.AddComponent<Slider>();
+        Slider s = MakeImage(name, parent, ButtonColor, 1100, y, 500, 40).gameObject.AddComponent<Slider>();
         s.onValueChanged.AddListener(changed);
         return s;
     }
 
     static Toggle MakeToggle(string name, Transform parent, string label, float y, UnityAction<bool> changed)
     {
-        var t = Img(name, parent, ButtonColor, 960, y, 500, 60).gameObject.AddComponent<Toggle>();
+        Toggle t = MakeImage(name, parent, ButtonColor, 960, y, 500, 60).gameObject.AddComponent<Toggle>();
         FullText(name + "Text", t.transform, label);
         t.onValueChanged.AddListener(changed);
         return t;
@@ -130,14 +165,14 @@ public static class Scenes
 
     static void Layout(GameObject go, int padding, float spacing)
     {
-        var g = go.AddComponent<VerticalLayoutGroup>();
+        VerticalLayoutGroup g = go.AddComponent<VerticalLayoutGroup>();
         g.padding = new RectOffset(padding, padding, padding, padding);
         g.spacing = spacing;
     }
 
     static CanvasGroup Group(Component c, float alpha, bool blocks)
     {
-        var g = c.gameObject.AddComponent<CanvasGroup>();
+        CanvasGroup g = c.gameObject.AddComponent<CanvasGroup>();
         g.alpha = alpha;
         g.blocksRaycasts = blocks;
         return g;
@@ -147,26 +182,30 @@ public static class Scenes
     static DesktopWindow Window(string name, string key, Transform desk, string title,
         float x, float y, float w, float h, UnityAction close = null)
     {
-        var dw = Img(name, desk, Panel, x, y, w, h).gameObject.AddComponent<DesktopWindow>();
-        var bar = Img(key + "TitleBar", dw.transform, Bar, 0, 0, 0, 0);
-        Anchor(RT(bar), V(0, 1), V(1, 1), V(0.5f, 0), V(0, 40));
+        DesktopWindow dw = MakeImage(name, desk, Panel, x, y, w, h).gameObject.AddComponent<DesktopWindow>();
+        Image bar = MakeImage(key + "TitleBar", dw.transform, Bar, 0, 0, 0, 0);
+        Anchor(RectOf(bar), Vector(0, 1), Vector(1, 1), Vector(0.5f, 0), Vector(0, 40));
         Text(key + "Title", bar.transform, title, (w - 100) / 2, 20, w - 120, 36);
-        Btn(key + "Maximize", bar.transform, "□", w - 70, 20, 36, 32, dw.OnMaximize);
-        Btn(key + "Close", bar.transform, "×", w - 25, 20, 36, 32, close ?? dw.OnClose);
-        dw.titleBar = RT(bar);
+        MakeButton(key + "Maximize", bar.transform, "□", w - 70, 20, 36, 32, dw.OnMaximize);
+        if (close == null) close = dw.OnClose;
+        MakeButton(key + "Close", bar.transform, "×", w - 25, 20, 36, 32, close);
+        dw.titleBar = RectOf(bar);
         dw.gameObject.SetActive(false);
         return dw;
     }
 
-    static TMP_Text TitleOf(DesktopWindow w) => w.titleBar.GetComponentInChildren<TMP_Text>(true);
+    static TMP_Text TitleOf(DesktopWindow w)
+    {
+        return w.titleBar.GetComponentInChildren<TMP_Text>(true);
+    }
 
     static Sounds MakeSounds(Transform parent)
     {
-        var go = Make("Sounds", parent, 0, 0, 0, 0);
-        var src = go.AddComponent<AudioSource>();
+        GameObject go = Make("Sounds", parent, 0, 0, 0, 0);
+        AudioSource src = go.AddComponent<AudioSource>();
         src.volume = 0.8f;
         Set(go.AddComponent<AudioChannel>(), "channel", AudioChannel.Channel.Sfx);
-        var s = go.AddComponent<Sounds>();
+        Sounds s = go.AddComponent<Sounds>();
         s.source = src;
         s.click = Clip("click", 0.1f); s.pen = Clip("pen", 1f); s.notebook = Clip("notebook", 0.5f); s.page = Clip("page", 0.3f);
         s.stickerOn = Clip("sticker_on", 0.3f); s.stickerOff = Clip("sticker_off", 0.3f); s.stamp = Clip("stamp", 0.6f); s.hint = Clip("hint", 0.4f);
@@ -175,41 +214,41 @@ public static class Scenes
 
     static Music MakeMusic(Transform parent, string clip, VideoPlayer[] quiet)
     {
-        var go = Make("Music", parent, 0, 0, 0, 0);
+        GameObject go = Make("Music", parent, 0, 0, 0, 0);
         go.AddComponent<AudioSource>().clip = Clip(clip, 120f);
-        var m = go.AddComponent<Music>();
+        Music m = go.AddComponent<Music>();
         m.quietDuring = quiet;
         return m;
     }
 
-    static AudioClip Clip(string name, float length) => new AudioClip { name = name, length = length };
-    static Sprite Art(string name) => new Sprite { name = name };
-    static VideoClip Video(string name, double length) => new VideoClip { name = name, length = length, frameRate = 30.0 };
+    static AudioClip Clip(string name, float length) { return new AudioClip { name = name, length = length }; }
+    static Sprite Art(string name) { return new Sprite { name = name }; }
+    static VideoClip Video(string name, double length) { return new VideoClip { name = name, length = length, frameRate = 30.0 }; }
 
     // ---------- MainMenu ----------
 
     static void BuildMainMenu(Transform c)
     {
-        var menu = Obj<MainMenu>("MainMenu", c);
+        MainMenu menu = MakeHolder<MainMenu>("MainMenu", c);
 
-        var main = FullImg("MainPanel", c, Dark).gameObject;
+        GameObject main = MakeFullImage("MainPanel", c, Dark).gameObject;
         Text("MenuTitle", main.transform, "Тыквенный вестник", 960, 860, 1200, 120);
-        Btn("NewGameButton", main.transform, "Начать расследование", 960, 600, 520, 80, menu.OnNewGame);
-        Btn("SettingsButton", main.transform, "Настройки", 960, 480, 520, 80, menu.OnSettings);
-        Btn("ExitButton", main.transform, "Выйти из игры", 960, 360, 520, 80, menu.OnExit);
+        MakeButton("NewGameButton", main.transform, "Начать расследование", 960, 600, 520, 80, menu.OnNewGame);
+        MakeButton("SettingsButton", main.transform, "Настройки", 960, 480, 520, 80, menu.OnSettings);
+        MakeButton("ExitButton", main.transform, "Выйти из игры", 960, 360, 520, 80, menu.OnExit);
 
-        var settings = FullImg("SettingsPanel", c, Dark).gameObject;
+        GameObject settings = MakeFullImage("SettingsPanel", c, Dark).gameObject;
         Text("SettingsTitle", settings.transform, "Настройки", 960, 860, 800, 100);
-        var music = MakeSlider("MusicSlider", settings.transform, "Музыка", 700, menu.OnMusicVolumeChanged);
-        var sfx = MakeSlider("SfxSlider", settings.transform, "Звуки", 600, menu.OnSfxVolumeChanged);
-        var full = MakeToggle("FullscreenToggle", settings.transform, "Полный экран", 480, menu.OnFullscreenChanged);
-        Btn("BackButton", settings.transform, "Назад", 960, 340, 400, 80, menu.OnBack);
+        Slider music = MakeSlider("MusicSlider", settings.transform, "Музыка", 700, menu.OnMusicVolumeChanged);
+        Slider sfx = MakeSlider("SfxSlider", settings.transform, "Звуки", 600, menu.OnSfxVolumeChanged);
+        Toggle full = MakeToggle("FullscreenToggle", settings.transform, "Полный экран", 480, menu.OnFullscreenChanged);
+        MakeButton("BackButton", settings.transform, "Назад", 960, 340, 400, 80, menu.OnBack);
         settings.SetActive(false);
 
-        var tune = MakeMusic(c, "menu_theme", new VideoPlayer[0]);
+        Music tune = MakeMusic(c, "menu_theme", new VideoPlayer[0]);
         MakeSounds(c);
 
-        var fade = Group(FullImg("FadeOverlay", c, Color.black), 0f, false);
+        CanvasGroup fade = Group(MakeFullImage("FadeOverlay", c, Color.black), 0f, false);
 
         Set(menu, "mainPanel", main);
         Set(menu, "settingsPanel", settings);
@@ -224,270 +263,270 @@ public static class Scenes
 
     static void BuildGame(Transform c)
     {
-        var storyData = ScriptableObject.CreateInstance<StoryData>();
-        var suspects = Suspects();
-        var cams = Cameras();
-        var talks = Interrogations();
-        var witnesses = Witnesses();
+        StoryData storyData = ScriptableObject.CreateInstance<StoryData>();
+        SuspectData[] suspects = Suspects();
+        VideoData[] cams = Cameras();
+        InterrogationData[] talks = Interrogations();
+        WitnessData[] witnesses = Witnesses();
 
         // script holders without graphics
-        var messenger = Obj<Messenger>("Messenger", c);
-        var story = Obj<Story>("Story", c);
-        var hints = Obj<Hints>("Hints", c);
-        var intro = Obj<Intro>("Intro", c);
-        var verdict = Obj<Verdict>("Verdict", c);
-        var openNb = Obj<OpenNoteBook>("OpenNoteBook", c);
-        var pause = Obj<PauseMenu>("PauseMenu", c);
-        var stats = Obj<Stats>("Stats", c); // kept active so its clock runs; its text is on the end panel
-        var light = Obj<Light2D>("RoomLight", c);
-        var sounds = MakeSounds(c);
+        Messenger messenger = MakeHolder<Messenger>("Messenger", c);
+        Story story = MakeHolder<Story>("Story", c);
+        Hints hints = MakeHolder<Hints>("Hints", c);
+        Intro intro = MakeHolder<Intro>("Intro", c);
+        Verdict verdict = MakeHolder<Verdict>("Verdict", c);
+        OpenNoteBook openNb = MakeHolder<OpenNoteBook>("OpenNoteBook", c);
+        PauseMenu pause = MakeHolder<PauseMenu>("PauseMenu", c);
+        Stats stats = MakeHolder<Stats>("Stats", c); // kept active so its clock runs; its text is on the end panel
+        Light2D light = MakeHolder<Light2D>("RoomLight", c);
+        Sounds sounds = MakeSounds(c);
 
         // prefabs, under an inactive holder so they never run
-        var prefabs = Make("Prefabs", c, 0, 0, 0, 0);
+        GameObject prefabs = Make("Prefabs", c, 0, 0, 0, 0);
         prefabs.SetActive(false);
-        var incoming = Text("IncomingBubble", prefabs.transform, "", 0, 0, 600, 40);
-        var mine = Text("PlayerBubble", prefabs.transform, "", 0, 0, 600, 40, new Color(0.7f, 0.9f, 1f, 1f));
-        var entry = Img("EntryCard", prefabs.transform, Paper, 0, 0, 480, 80).gameObject;
+        TMP_Text incoming = Text("IncomingBubble", prefabs.transform, "", 0, 0, 600, 40);
+        TMP_Text mine = Text("PlayerBubble", prefabs.transform, "", 0, 0, 600, 40, new Color(0.7f, 0.9f, 1f, 1f));
+        GameObject entry = MakeImage("EntryCard", prefabs.transform, Paper, 0, 0, 480, 80).gameObject;
         Layout(entry, 8, 0);
         entry.GetComponent<VerticalLayoutGroup>().padding.right = 40;
-        var entryText = Text("EntryText", entry.transform, "", 0, 0, 440, 60, Color.black);
+        TMP_Text entryText = Text("EntryText", entry.transform, "", 0, 0, 440, 60, Color.black);
         // the cross sits in the card's right margin, beside the text's top corner
-        Corner(Btn("EntryCross", entryText.transform, null, 0, 0, 28, 28, null, Red), 28).anchoredPosition = V(34, 0);
-        var sticker = Img("Sticker", prefabs.transform, new Color(1f, 0.95f, 0.5f, 1f), 0, 0, 120, 90).gameObject;
+        Corner(MakeButton("EntryCross", entryText.transform, null, 0, 0, 28, 28, null, Red), 28).anchoredPosition = Vector(34, 0);
+        GameObject sticker = MakeImage("Sticker", prefabs.transform, new Color(1f, 0.95f, 0.5f, 1f), 0, 0, 120, 90).gameObject;
         FullText("StickerText", sticker.transform, "", Color.black);
-        Corner(Btn("StickerRemove", sticker.transform, null, 0, 0, 26, 26, null, Red), 26);
-        var zone = Img("Zone", prefabs.transform, new Color(1f, 1f, 0f, 0.35f), 0, 0, 100, 100).gameObject;
-        var mark = Img("TimelineMark", prefabs.transform, new Color(1f, 0.6f, 0f, 0.8f), 0, 0, 10, 30).gameObject;
+        Corner(MakeButton("StickerRemove", sticker.transform, null, 0, 0, 26, 26, null, Red), 26);
+        GameObject zone = MakeImage("Zone", prefabs.transform, new Color(1f, 1f, 0f, 0.35f), 0, 0, 100, 100).gameObject;
+        GameObject mark = MakeImage("TimelineMark", prefabs.transform, new Color(1f, 0.6f, 0f, 0.8f), 0, 0, 10, 30).gameObject;
 
         // ----- desktop -----
-        var desktop = FullImg("Desktop", c, new Color(0.12f, 0.3f, 0.35f, 1f)).gameObject;
-        var desk = desktop.transform;
-        var dc = desktop.AddComponent<DesktopController>();
+        GameObject desktop = MakeFullImage("Desktop", c, new Color(0.12f, 0.3f, 0.35f, 1f)).gameObject;
+        Transform desk = desktop.transform;
+        DesktopController dc = desktop.AddComponent<DesktopController>();
 
-        var camIcon = Btn("CamerasFolder", desk, "Камеры", 90, 990, 140, 100, () => dc.OpenFolder(0));
-        var talkIcon = Btn("InterrogationsFolder", desk, "Допросы", 90, 870, 140, 100, () => dc.OpenFolder(1));
-        var witIcon = Btn("WitnessesFolder", desk, "Свидетели", 90, 750, 140, 100, () => dc.OpenFolder(2));
-        var dosIcon = Btn("DossiersFolder", desk, "Досье", 90, 630, 140, 100, () => dc.OpenFolder(3));
-        var msgIcon = Btn("MessengerIcon", desk, "Мессенджер", 90, 510, 140, 100, messenger.OnIconClick);
-        Btn("NotebookIcon", desk, "Блокнот", 90, 390, 140, 100, openNb.onNoteBookClick);
-        var verdictIcon = Btn("VerdictButton", desk, "Вердикт", 90, 270, 140, 100, verdict.OnVerdictClick);
-        var newMark = Img("NewMark", camIcon.transform, Red, 0, 0, 30, 30);
+        Button camIcon = MakeButton("CamerasFolder", desk, "Камеры", 90, 990, 140, 100, delegate { dc.OpenFolder(0); });
+        Button talkIcon = MakeButton("InterrogationsFolder", desk, "Допросы", 90, 870, 140, 100, delegate { dc.OpenFolder(1); });
+        Button witIcon = MakeButton("WitnessesFolder", desk, "Свидетели", 90, 750, 140, 100, delegate { dc.OpenFolder(2); });
+        Button dosIcon = MakeButton("DossiersFolder", desk, "Досье", 90, 630, 140, 100, delegate { dc.OpenFolder(3); });
+        Button msgIcon = MakeButton("MessengerIcon", desk, "Мессенджер", 90, 510, 140, 100, messenger.OnIconClick);
+        MakeButton("NotebookIcon", desk, "Блокнот", 90, 390, 140, 100, openNb.onNoteBookClick);
+        Button verdictIcon = MakeButton("VerdictButton", desk, "Вердикт", 90, 270, 140, 100, verdict.OnVerdictClick);
+        Image newMark = MakeImage("NewMark", camIcon.transform, Red, 0, 0, 30, 30);
         Corner(newMark, 30);
-        var badge = Img("MessengerBadge", msgIcon.transform, Red, 0, 0, 36, 36);
+        Image badge = MakeImage("MessengerBadge", msgIcon.transform, Red, 0, 0, 36, 36);
         Corner(badge, 36);
-        var badgeText = FullText("MessengerBadgeText", badge.transform, "0");
-        var pumpkin = Img("Pumpkin", desk, new Color(1f, 0.5f, 0f, 1f), 1830, 1000, 120, 120);
-        var pumpkinTimer = Text("PumpkinTimer", pumpkin.transform, "", 60, 15, 120, 30);
+        TMP_Text badgeText = FullText("MessengerBadgeText", badge.transform, "0");
+        Image pumpkin = MakeImage("Pumpkin", desk, new Color(1f, 0.5f, 0f, 1f), 1830, 1000, 120, 120);
+        TMP_Text pumpkinTimer = Text("PumpkinTimer", pumpkin.transform, "", 60, 15, 120, 30);
 
         // windows used by the folder buttons
-        var playerDw = Window("PlayerWindow", "Player", desk, "", 1340, 520, 960, 760);
-        var playerGo = playerDw.gameObject;
-        var player = playerGo.AddComponent<PlayerWindow>();
-        var moments = playerGo.AddComponent<KeyMoments>();
-        var interrogation = playerGo.AddComponent<Interrogation>();
-        var controls = playerGo.AddComponent<VideoControls>();
+        DesktopWindow playerDw = Window("PlayerWindow", "Player", desk, "", 1340, 520, 960, 760);
+        GameObject playerGo = playerDw.gameObject;
+        PlayerWindow player = playerGo.AddComponent<PlayerWindow>();
+        KeyMoments moments = playerGo.AddComponent<KeyMoments>();
+        Interrogation interrogation = playerGo.AddComponent<Interrogation>();
+        VideoControls controls = playerGo.AddComponent<VideoControls>();
         moments.enabled = false;
         interrogation.enabled = false;
 
-        var witDw = Window("WitnessWindow", "Witness", desk, "Показания", 1260, 520, 800, 700);
-        var witness = witDw.gameObject.AddComponent<Witness>();
-        var dosDw = Window("DossierWindow", "Dossier", desk, "Досье", 1260, 520, 800, 700);
-        var dossier = dosDw.gameObject.AddComponent<Dossier>();
+        DesktopWindow witDw = Window("WitnessWindow", "Witness", desk, "Показания", 1260, 520, 800, 700);
+        Witness witness = witDw.gameObject.AddComponent<Witness>();
+        DesktopWindow dosDw = Window("DossierWindow", "Dossier", desk, "Досье", 1260, 520, 800, 700);
+        Dossier dossier = dosDw.gameObject.AddComponent<Dossier>();
 
         // folder windows along the bottom, clear of the notebook and the messenger
         string[] camLabels = { "Camera1File", "Camera2File", "NewCameraFile" };
-        var folders = new GameObject[4];
+        GameObject[] folders = new GameObject[4];
         GameObject newFile = null;
         folders[0] = Folder("CamerasWindow", "Cameras", desk, "Камеры", dc);
         for (int i = 0; i < 3; i++)
         {
-            var v = cams[i];
-            var b = FileButton(camLabels[i], folders[0], i, v.cameraName, () => player.OpenCamera(v));
+            VideoData v = cams[i];
+            Button b = FileButton(camLabels[i], folders[0], i, v.cameraName, delegate { player.OpenCamera(v); });
             if (i == 2) newFile = b.gameObject;
         }
         folders[1] = Folder("InterrogationsWindow", "Interrogations", desk, "Допросы", dc);
         for (int i = 0; i < 3; i++)
         {
-            var d = talks[i];
-            FileButton("Interrogation" + (i + 1) + "File", folders[1], i, "Допрос: " + d.suspectName, () => player.OpenInterrogation(d));
+            InterrogationData d = talks[i];
+            FileButton("Interrogation" + (i + 1) + "File", folders[1], i, "Допрос: " + d.suspectName, delegate { player.OpenInterrogation(d); });
         }
         folders[2] = Folder("WitnessesWindow", "Witnesses", desk, "Свидетели", dc);
         for (int i = 0; i < 2; i++)
         {
-            var w = witnesses[i];
-            FileButton("Witness" + (i + 1) + "File", folders[2], i, w.witnessName, () => witness.OpenWitness(w));
+            WitnessData w = witnesses[i];
+            FileButton("Witness" + (i + 1) + "File", folders[2], i, w.witnessName, delegate { witness.OpenWitness(w); });
         }
         folders[3] = Folder("DossiersWindow", "Dossiers", desk, "Досье", dc);
         for (int i = 0; i < 3; i++)
         {
-            var s = suspects[i];
-            FileButton("Suspect" + (i + 1) + "File", folders[3], i, s.fullName, () => dossier.OpenDossier(s));
+            SuspectData s = suspects[i];
+            FileButton("Suspect" + (i + 1) + "File", folders[3], i, s.fullName, delegate { dossier.OpenDossier(s); });
         }
         Set(dc, "folderWindows", folders);
 
         // player window: camera footage and interrogations
-        var pw = playerGo.transform;
-        var screen = Img("Screen", pw, Color.black, 480, 470, 920, 540).gameObject;
-        var screenPlayer = screen.AddComponent<VideoPlayer>();
-        var clock = Text("ClockText", pw, "", 180, 715, 300, 36);
-        var timeline = Make("Timeline", pw, 480, 165, 920, 30);
-        var sliderGo = Full("TimelineSlider", timeline.transform);
-        Img(sliderGo, new Color(0.4f, 0.4f, 0.45f, 0.6f));
-        var slider = sliderGo.AddComponent<Slider>();
-        var playPause = Btn("PlayPauseButton", pw, null, 60, 100, 60, 60, controls.OnPlayPauseClick);
-        var playIcon = FullImg("PlayPauseIcon", playPause.transform, Color.white);
+        Transform pw = playerGo.transform;
+        GameObject screen = MakeImage("Screen", pw, Color.black, 480, 470, 920, 540).gameObject;
+        VideoPlayer screenPlayer = screen.AddComponent<VideoPlayer>();
+        TMP_Text clock = Text("ClockText", pw, "", 180, 715, 300, 36);
+        GameObject timeline = Make("Timeline", pw, 480, 165, 920, 30);
+        GameObject sliderGo = Full("TimelineSlider", timeline.transform);
+        MakeImage(sliderGo, new Color(0.4f, 0.4f, 0.45f, 0.6f));
+        Slider slider = sliderGo.AddComponent<Slider>();
+        Button playPause = MakeButton("PlayPauseButton", pw, null, 60, 100, 60, 60, controls.OnPlayPauseClick);
+        Image playIcon = MakeFullImage("PlayPauseIcon", playPause.transform, Color.white);
         playIcon.raycastTarget = false;
-        var timeText = Text("TimeText", pw, "", 220, 100, 220, 40);
-        var examine = Btn("ExamineButton", pw, "Изучить кадр", 560, 100, 200, 56, moments.OnExamineClick);
-        var back = Btn("BackButton", pw, "Назад", 800, 100, 200, 56, moments.OnBackClick);
-        var subtitlePanel = Img("SubtitlePanel", pw, new Color(0f, 0f, 0f, 0.7f), 480, 250, 880, 80).gameObject;
-        var subtitle = FullText("SubtitleText", subtitlePanel.transform, "");
+        TMP_Text timeText = Text("TimeText", pw, "", 220, 100, 220, 40);
+        Button examine = MakeButton("ExamineButton", pw, "Изучить кадр", 560, 100, 200, 56, moments.OnExamineClick);
+        Button back = MakeButton("BackButton", pw, "Назад", 800, 100, 200, 56, moments.OnBackClick);
+        GameObject subtitlePanel = MakeImage("SubtitlePanel", pw, new Color(0f, 0f, 0f, 0.7f), 480, 250, 880, 80).gameObject;
+        TMP_Text subtitle = FullText("SubtitleText", subtitlePanel.transform, "");
         subtitlePanel.SetActive(false);
-        var markButton = Btn("MarkButton", pw, "Отметить реплику", 700, 35, 320, 50, interrogation.OnMarkClick);
+        Button markButton = MakeButton("MarkButton", pw, "Отметить реплику", 700, 35, 320, 50, interrogation.OnMarkClick);
 
         // witness window
-        var ww = witDw.transform;
-        var witName = Text("WitnessName", ww, "", 400, 650, 760, 40);
-        var view = Img("StatementView", ww, Paper, 400, 320, 760, 580).gameObject;
-        var box = Make("StatementBox", view.transform, 0, 0, 0, 0);
+        Transform ww = witDw.transform;
+        TMP_Text witName = Text("WitnessName", ww, "", 400, 650, 760, 40);
+        GameObject view = MakeImage("StatementView", ww, Paper, 400, 320, 760, 580).gameObject;
+        GameObject box = Make("StatementBox", view.transform, 0, 0, 0, 0);
         TopStretch((RectTransform)box.transform, 20, 100);
-        var statement = FullText("StatementText", box.transform, "", Color.black);
+        TMP_Text statement = FullText("StatementText", box.transform, "", Color.black);
         statement.raycastTarget = true;
 
         // dossier window
-        var dw = dosDw.transform;
-        var photo = Img("Photo", dw, new Color(0.5f, 0.5f, 0.5f, 1f), 150, 510, 220, 280);
-        var dosName = Text("DossierName", dw, "", 530, 630, 480, 50);
-        var dosInfo = Text("DossierInfo", dw, "", 530, 470, 480, 260);
-        var dosNotes = Text("DossierNotes", dw, "", 400, 220, 740, 200);
-        Btn("DossierCloseButton", dw, "Закрыть", 400, 50, 220, 56, dossier.Close);
+        Transform dw = dosDw.transform;
+        Image photo = MakeImage("Photo", dw, new Color(0.5f, 0.5f, 0.5f, 1f), 150, 510, 220, 280);
+        TMP_Text dosName = Text("DossierName", dw, "", 530, 630, 480, 50);
+        TMP_Text dosInfo = Text("DossierInfo", dw, "", 530, 470, 480, 260);
+        TMP_Text dosNotes = Text("DossierNotes", dw, "", 400, 220, 740, 200);
+        MakeButton("DossierCloseButton", dw, "Закрыть", 400, 50, 220, 56, dossier.Close);
 
         // messenger window
-        var msgDw = Window("MessengerWindow", "Messenger", desk, "Мессенджер", 1370, 520, 1000, 760);
-        var msgWindow = msgDw.gameObject;
+        DesktopWindow msgDw = Window("MessengerWindow", "Messenger", desk, "Мессенджер", 1370, 520, 1000, 760);
+        GameObject msgWindow = msgDw.gameObject;
         msgWindow.SetActive(true);
-        var mw = msgWindow.transform;
-        var contacts = Make("Contacts", mw, 150, 380, 280, 720);
+        Transform mw = msgWindow.transform;
+        GameObject contacts = Make("Contacts", mw, 150, 380, 280, 720);
         Layout(contacts, 0, 4);
-        var contactButtons = new Button[8];
-        var contactBadges = new GameObject[8];
-        var contactBadgeTexts = new TMP_Text[8];
+        Button[] contactButtons = new Button[8];
+        GameObject[] contactBadges = new GameObject[8];
+        TMP_Text[] contactBadgeTexts = new TMP_Text[8];
         for (int i = 0; i < 8; i++)
         {
             int k = i;
-            contactButtons[i] = Btn("Contact" + i, contacts.transform, storyData.chatName[i], 140, 680 - i * 84, 280, 80, () => messenger.OnContactClick(k));
-            var cb = Img("Contact" + i + "Badge", contactButtons[i].transform, Red, 250, 40, 36, 36);
+            contactButtons[i] = MakeButton("Contact" + i, contacts.transform, storyData.chatName[i], 140, 680 - i * 84, 280, 80, delegate { messenger.OnContactClick(k); });
+            Image cb = MakeImage("Contact" + i + "Badge", contactButtons[i].transform, Red, 250, 40, 36, 36);
             contactBadges[i] = cb.gameObject;
             contactBadgeTexts[i] = FullText("Contact" + i + "BadgeText", cb.transform, "0");
         }
-        var chatTitle = Text("ChatTitle", mw, "", 640, 710, 680, 40);
-        var status = Text("StatusText", mw, "", 640, 675, 680, 30);
-        var chatViews = new GameObject[8];
-        var chatLists = new RectTransform[8];
-        var chatScrolls = new ScrollRect[8];
+        TMP_Text chatTitle = Text("ChatTitle", mw, "", 640, 710, 680, 40);
+        TMP_Text status = Text("StatusText", mw, "", 640, 675, 680, 30);
+        GameObject[] chatViews = new GameObject[8];
+        RectTransform[] chatLists = new RectTransform[8];
+        ScrollRect[] chatScrolls = new ScrollRect[8];
         for (int i = 0; i < 8; i++)
         {
-            var cv = Img("Chat" + i + "View", mw, Dark, 640, 390, 680, 540).gameObject;
+            GameObject cv = MakeImage("Chat" + i + "View", mw, Dark, 640, 390, 680, 540).gameObject;
             chatViews[i] = cv;
             chatScrolls[i] = cv.AddComponent<ScrollRect>();
-            var list = Make("Chat" + i + "List", cv.transform, 0, 0, 0, 0);
+            GameObject list = Make("Chat" + i + "List", cv.transform, 0, 0, 0, 0);
             TopStretch((RectTransform)list.transform, 20, 0);
             Layout(list, 10, 8);
             chatLists[i] = (RectTransform)list.transform;
         }
-        var typing = Text("TypingText", mw, "", 640, 100, 680, 30);
-        var replyPanel = Img("ReplyPanel", mw, Panel, 640, 45, 680, 70).gameObject;
-        var replies = new Button[2];
+        TMP_Text typing = Text("TypingText", mw, "", 640, 100, 680, 30);
+        GameObject replyPanel = MakeImage("ReplyPanel", mw, Panel, 640, 45, 680, 70).gameObject;
+        Button[] replies = new Button[2];
         for (int i = 0; i < 2; i++)
         {
             int k = i;
-            replies[i] = Btn("Reply" + i + "Button", replyPanel.transform, "", 170 + i * 340, 35, 320, 56, () => messenger.OnReplyClick(k));
+            replies[i] = MakeButton("Reply" + i + "Button", replyPanel.transform, "", 170 + i * 340, 35, 320, 56, delegate { messenger.OnReplyClick(k); });
         }
 
         // notebook, on the left so that the verdict cards stay free
-        var nbDw = Window("NotebookPanel", "Notebook", desk, "Блокнот", 440, 580, 520, 640, openNb.onCloseClick);
-        var nbGo = nbDw.gameObject;
-        var notebook = nbGo.AddComponent<Notebook>();
+        DesktopWindow nbDw = Window("NotebookPanel", "Notebook", desk, "Блокнот", 440, 580, 520, 640, openNb.onCloseClick);
+        GameObject nbGo = nbDw.gameObject;
+        Notebook notebook = nbGo.AddComponent<Notebook>();
         string[] tabNames = { "Все", "Камеры", "Допросы", "Показания" };
-        var tabs = new Button[4];
+        Button[] tabs = new Button[4];
         for (int i = 0; i < 4; i++)
         {
             int k = i;
-            tabs[i] = Btn("Tab" + i, nbGo.transform, tabNames[i], 70 + i * 120, 605, 110, 40, () => notebook.OnTabClick(k));
+            tabs[i] = MakeButton("Tab" + i, nbGo.transform, tabNames[i], 70 + i * 120, 605, 110, 40, delegate { notebook.OnTabClick(k); });
         }
-        var page = Img("Page", nbGo.transform, Paper, 260, 325, 500, 500).gameObject;
+        GameObject page = MakeImage("Page", nbGo.transform, Paper, 260, 325, 500, 500).gameObject;
         Layout(page, 10, 10);
-        var prev = Btn("PrevButton", nbGo.transform, "<", 60, 35, 100, 44, notebook.OnPrevClick);
-        var next = Btn("NextButton", nbGo.transform, ">", 460, 35, 100, 44, notebook.OnNextClick);
-        var pageText = Text("PageText", nbGo.transform, "1 / 1", 260, 35, 200, 40);
+        Button prev = MakeButton("PrevButton", nbGo.transform, "<", 60, 35, 100, 44, notebook.OnPrevClick);
+        Button next = MakeButton("NextButton", nbGo.transform, ">", 460, 35, 100, 44, notebook.OnNextClick);
+        TMP_Text pageText = Text("PageText", nbGo.transform, "1 / 1", 260, 35, 200, 40);
 
         // verdict board
-        var verdictPanel = FullImg("VerdictPanel", desk, new Color(0.25f, 0.18f, 0.12f, 1f)).gameObject;
+        GameObject verdictPanel = MakeFullImage("VerdictPanel", desk, new Color(0.25f, 0.18f, 0.12f, 1f)).gameObject;
         Text("VerdictTitle", verdictPanel.transform, "Перетащите улики из блокнота на подозреваемого", 1330, 1045, 800, 50);
-        var verdictTimer = Text("VerdictTimer", verdictPanel.transform, "", 1800, 1045, 200, 50);
-        var cards = new RectTransform[3];
-        var areas = new RectTransform[3];
-        var accuse = new Button[3];
+        TMP_Text verdictTimer = Text("VerdictTimer", verdictPanel.transform, "", 1800, 1045, 200, 50);
+        RectTransform[] cards = new RectTransform[3];
+        RectTransform[] areas = new RectTransform[3];
+        Button[] accuse = new Button[3];
         for (int i = 0; i < 3; i++)
         {
             int k = i;
             string n = "Suspect" + (i + 1);
-            var card = Img(n + "Card", verdictPanel.transform, Paper, 1330, 870 - i * 290, 1060, 270).gameObject;
+            GameObject card = MakeImage(n + "Card", verdictPanel.transform, Paper, 1330, 870 - i * 290, 1060, 270).gameObject;
             cards[i] = (RectTransform)card.transform;
             Text(n + "Name", card.transform, suspects[i].fullName, 130, 200, 240, 50, Color.black);
             areas[i] = (RectTransform)Make(n + "Stickers", card.transform, 500, 135, 440, 110).transform;
-            accuse[i] = Btn("Accuse" + (i + 1) + "Button", card.transform, "Обвинить", 880, 135, 280, 70, () => verdict.OnAccuseClick(k));
+            accuse[i] = MakeButton("Accuse" + (i + 1) + "Button", card.transform, "Обвинить", 880, 135, 280, 70, delegate { verdict.OnAccuseClick(k); });
         }
         verdictPanel.SetActive(false);
 
-        var help = Window("HelpPanel", "Help", desk, "Как вынести вердикт", 440, 120, 520, 180);
+        DesktopWindow help = Window("HelpPanel", "Help", desk, "Как вынести вердикт", 440, 120, 520, 180);
         Text("HelpText", help.transform, "Перетащите записи из блокнота на карточку подозреваемого и нажмите «Обвинить».", 260, 90, 480, 160);
 
-        var confirm = Img("ConfirmPanel", desk, Panel, 960, 540, 640, 260).gameObject;
+        GameObject confirm = MakeImage("ConfirmPanel", desk, Panel, 960, 540, 640, 260).gameObject;
         Text("ConfirmText", confirm.transform, "Вынести вердикт? Материалы дела будут закрыты.", 320, 180, 580, 80);
-        Btn("ConfirmYes", confirm.transform, "Да", 180, 60, 220, 60, verdict.OnConfirmYes);
-        Btn("ConfirmNo", confirm.transform, "Нет", 460, 60, 220, 60, verdict.OnConfirmNo);
+        MakeButton("ConfirmYes", confirm.transform, "Да", 180, 60, 220, 60, verdict.OnConfirmYes);
+        MakeButton("ConfirmNo", confirm.transform, "Нет", 460, 60, 220, 60, verdict.OnConfirmNo);
         confirm.SetActive(false);
 
         // ----- full-screen panels -----
-        var introPanel = FullImg("IntroPanel", c, Color.black).gameObject;
-        var introPlayer = FullImg("IntroVideo", introPanel.transform, Color.black).gameObject.AddComponent<VideoPlayer>();
+        GameObject introPanel = MakeFullImage("IntroPanel", c, Color.black).gameObject;
+        VideoPlayer introPlayer = MakeFullImage("IntroVideo", introPanel.transform, Color.black).gameObject.AddComponent<VideoPlayer>();
         introPlayer.clip = Video("intro", 20.0);
 
-        var paper = FullImg("NewspaperPanel", c, Paper).gameObject;
+        GameObject paper = MakeFullImage("NewspaperPanel", c, Paper).gameObject;
         Text("NewspaperHeadline", paper.transform, "Третья тыква за месяц: «тыквенный убийца» снова на свободе", 960, 800, 1500, 200, Color.black);
         Text("NewspaperHint", paper.transform, "Нажмите Enter", 960, 100, 600, 50, Color.black);
         paper.SetActive(false);
 
-        var ending = FullImg("EndingPanel", c, Color.black).gameObject;
-        var endingImage = FullImg("EndingImage", ending.transform, Color.white);
+        GameObject ending = MakeFullImage("EndingPanel", c, Color.black).gameObject;
+        Image endingImage = MakeFullImage("EndingImage", ending.transform, Color.white);
         endingImage.preserveAspect = true;
-        var enterHint = Text("EnterHint", ending.transform, "Нажмите Enter", 960, 80, 600, 50).gameObject;
+        GameObject enterHint = Text("EnterHint", ending.transform, "Нажмите Enter", 960, 80, 600, 50).gameObject;
 
-        var endGame = FullImg("EndGamePanel", c, Dark).gameObject;
+        GameObject endGame = MakeFullImage("EndGamePanel", c, Dark).gameObject;
         Text("EndGameTitle", endGame.transform, "Итоги расследования", 960, 950, 1000, 80);
-        var statsText = Text("StatsText", endGame.transform, "", 960, 580, 1000, 560);
-        Btn("EndMainMenuButton", endGame.transform, "Главное меню", 760, 180, 340, 70, pause.OnMainMenu);
-        Btn("EndQuitButton", endGame.transform, "Выйти из игры", 1160, 180, 340, 70, pause.OnQuit);
+        TMP_Text statsText = Text("StatsText", endGame.transform, "", 960, 580, 1000, 560);
+        MakeButton("EndMainMenuButton", endGame.transform, "Главное меню", 760, 180, 340, 70, pause.OnMainMenu);
+        MakeButton("EndQuitButton", endGame.transform, "Выйти из игры", 1160, 180, 340, 70, pause.OnQuit);
 
-        var pausePanel = FullImg("PausePanel", c, new Color(0f, 0f, 0f, 0.8f)).gameObject;
-        var pauseMain = Full("PauseMain", pausePanel.transform);
+        GameObject pausePanel = MakeFullImage("PausePanel", c, new Color(0f, 0f, 0f, 0.8f)).gameObject;
+        GameObject pauseMain = Full("PauseMain", pausePanel.transform);
         Text("PauseTitle", pauseMain.transform, "Пауза", 960, 860, 600, 100);
-        Btn("ContinueButton", pauseMain.transform, "Продолжить", 960, 700, 480, 80, pause.OnContinue);
-        Btn("PauseSettingsButton", pauseMain.transform, "Настройки", 960, 590, 480, 80, pause.OnSettings);
-        Btn("PauseMainMenuButton", pauseMain.transform, "Главное меню", 960, 480, 480, 80, pause.OnMainMenu);
-        Btn("PauseQuitButton", pauseMain.transform, "Выйти из игры", 960, 370, 480, 80, pause.OnQuit);
-        var pauseSettings = Full("PauseSettings", pausePanel.transform);
-        var pMusic = MakeSlider("PauseMusicSlider", pauseSettings.transform, "Музыка", 700, pause.OnMusicChanged);
-        var pSfx = MakeSlider("PauseSfxSlider", pauseSettings.transform, "Звуки", 600, pause.OnSfxChanged);
-        var pFull = MakeToggle("PauseFullscreenToggle", pauseSettings.transform, "Полный экран", 480, pause.OnFullscreenChanged);
-        Btn("PauseBackButton", pauseSettings.transform, "Назад", 960, 340, 400, 80, pause.OnBack);
+        MakeButton("ContinueButton", pauseMain.transform, "Продолжить", 960, 700, 480, 80, pause.OnContinue);
+        MakeButton("PauseSettingsButton", pauseMain.transform, "Настройки", 960, 590, 480, 80, pause.OnSettings);
+        MakeButton("PauseMainMenuButton", pauseMain.transform, "Главное меню", 960, 480, 480, 80, pause.OnMainMenu);
+        MakeButton("PauseQuitButton", pauseMain.transform, "Выйти из игры", 960, 370, 480, 80, pause.OnQuit);
+        GameObject pauseSettings = Full("PauseSettings", pausePanel.transform);
+        Slider pMusic = MakeSlider("PauseMusicSlider", pauseSettings.transform, "Музыка", 700, pause.OnMusicChanged);
+        Slider pSfx = MakeSlider("PauseSfxSlider", pauseSettings.transform, "Звуки", 600, pause.OnSfxChanged);
+        Toggle pFull = MakeToggle("PauseFullscreenToggle", pauseSettings.transform, "Полный экран", 480, pause.OnFullscreenChanged);
+        MakeButton("PauseBackButton", pauseSettings.transform, "Назад", 960, 340, 400, 80, pause.OnBack);
         pauseSettings.SetActive(false);
 
-        var fade = Group(FullImg("FadeOverlay", c, Color.black), 1f, true);
-        var titleGroup = Group(Full("TitleGroup", c).transform, 0f, false);
+        CanvasGroup fade = Group(MakeFullImage("FadeOverlay", c, Color.black), 1f, true);
+        CanvasGroup titleGroup = Group(Full("TitleGroup", c).transform, 0f, false);
         Text("CaseTitle", titleGroup.transform, "Дело «Тыквенный вестник»", 960, 600, 1400, 120);
-        var titleSub = Text("TitleSubText", titleGroup.transform, "", 960, 480, 1400, 80);
+        TMP_Text titleSub = Text("TitleSubText", titleGroup.transform, "", 960, 480, 1400, 80);
 
         VideoPlayer[] players = { introPlayer, screenPlayer };
         MakeMusic(c, "game_theme", players);
@@ -568,13 +607,13 @@ public static class Scenes
     static GameObject Folder(string name, string key, Transform desk, string title, DesktopController dc)
     {
         DesktopWindow w = null;
-        w = Window(name, key, desk, title, 510, 115, 660, 190, () => { w.OnClose(); dc.CloseFolder(); });
+        w = Window(name, key, desk, title, 510, 115, 660, 190, delegate { w.OnClose(); dc.CloseFolder(); });
         return w.gameObject;
     }
 
     static Button FileButton(string name, GameObject folder, int index, string label, UnityAction open)
     {
-        return Btn(name, folder.transform, label, 120 + index * 210, 95, 200, 80, open);
+        return MakeButton(name, folder.transform, label, 120 + index * 210, 95, 200, 80, open);
     }
 
     // ---------- the case ----------
@@ -583,7 +622,7 @@ public static class Scenes
 
     static SuspectData Suspect(string name, string[] values, string notes)
     {
-        var s = ScriptableObject.CreateInstance<SuspectData>();
+        SuspectData s = ScriptableObject.CreateInstance<SuspectData>();
         s.fullName = name;
         s.fieldValue = values;
         s.notes = notes;
@@ -607,7 +646,7 @@ public static class Scenes
     static VideoData Camera(string name, double length, float[] start, float[] end, string[] moments,
         Vector2[] pos, bool[] hidden, float[] clockAt, string[] clockTime)
     {
-        var v = ScriptableObject.CreateInstance<VideoData>();
+        VideoData v = ScriptableObject.CreateInstance<VideoData>();
         v.cameraName = name;
         v.clip = Video(name, length);
         v.momentStart = start;
@@ -644,7 +683,7 @@ public static class Scenes
 
     static InterrogationData Talk(string suspect, float[] start, float[] end, string[] text)
     {
-        var d = ScriptableObject.CreateInstance<InterrogationData>();
+        InterrogationData d = ScriptableObject.CreateInstance<InterrogationData>();
         d.suspectName = suspect;
         d.clip = Video("interrogation_" + suspect, 60);
         d.lineStart = start;
@@ -692,7 +731,7 @@ public static class Scenes
 
     static WitnessData Statement(string name, string[] speakers, string[] text)
     {
-        var w = ScriptableObject.CreateInstance<WitnessData>();
+        WitnessData w = ScriptableObject.CreateInstance<WitnessData>();
         w.witnessName = name;
         w.lineSpeaker = speakers;
         w.lineText = text;
@@ -723,11 +762,11 @@ public static class Scenes
 
     static VerdictData VerdictCase()
     {
-        var v = ScriptableObject.CreateInstance<VerdictData>();
+        VerdictData v = ScriptableObject.CreateInstance<VerdictData>();
         v.guilty = 1;
         v.factName = new[] { "Женщина в красном шарфе у дома жертвы", "Ланская лжёт о шарфе", "Женщина ставит тыкву у двери", "Ночью Ланская не спала" };
         v.factKeys = new[] { "Камера 1_2, Соседка_3", "Ирина Ланская_5", "Подъезд Марины_1, Курьер_3", "Камера 2_1, Ирина Ланская_3" };
-        v.factPoints = new[] { 1, 1, 2, 1 };
+        v.factPoints = new[] { 2, 1, 2, 1 };
         v.pairName = new[] { "Шарф выдаёт ложь", "Полночь у подъезда" };
         v.pairA = new[] { 0, 2 };
         v.pairB = new[] { 1, 3 };

@@ -4,25 +4,24 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum FindObjectsInactive { Exclude, Include }
+    public enum FindObjectsInactive { Include }
 
     public class Object
     {
-        public virtual string name { get; set; } = "";
+        public string name { get; set; } = "";
         [NonSerialized] internal bool destroyed;
 
         // As in Unity, a destroyed object compares equal to null.
         public static bool operator ==(Object a, Object b)
         {
-            bool an = a is null || a.destroyed, bn = b is null || b.destroyed;
+            bool an = ReferenceEquals(a, null) || a.destroyed, bn = ReferenceEquals(b, null) || b.destroyed;
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
-        public static bool operator !=(Object a, Object b) => !(a == b);
-        public override bool Equals(object other) => ReferenceEquals(this, other);
-        public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public override bool Equals(object other) { return ReferenceEquals(this, other); }
+        public override int GetHashCode() { return base.GetHashCode(); }
 
-        public static GameObject Instantiate(GameObject original, Transform parent) => Engine.Clone(original, parent);
+        public static GameObject Instantiate(GameObject original, Transform parent) { return Engine.Clone(original, parent); }
 
         // Takes effect at the end of the frame.
         public static void Destroy(Object obj)
@@ -58,10 +57,9 @@ namespace UnityEngine
             foreach (Type t in components) AddComponent(t);
         }
 
-        public Transform transform => root;
-        public GameObject gameObject => this;
-        public bool activeSelf => self;
-        public bool activeInHierarchy => self && !destroyed && (root.parentT is null || root.parentT.gameObject.activeInHierarchy);
+        public Transform transform { get { return root; } }
+        public bool activeSelf { get { return self; } }
+        public bool activeInHierarchy { get { return self && !destroyed && (ReferenceEquals(root.parentT, null) || root.parentT.gameObject.activeInHierarchy); } }
 
         public void SetActive(bool value)
         {
@@ -76,7 +74,7 @@ namespace UnityEngine
             components.Add(c);
         }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
         {
@@ -111,7 +109,7 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>()
         {
-            for (Transform t = root; t is not null; t = t.parentT)
+            for (Transform t = root; !ReferenceEquals(t, null); t = t.parentT)
             {
                 T found = t.gameObject.GetComponent<T>();
                 if (found != null) return found;
@@ -123,11 +121,10 @@ namespace UnityEngine
     public class Component : Object
     {
         [NonSerialized] public GameObject gameObject;
-        public Transform transform => gameObject.transform;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+        public Transform transform { get { return gameObject.transform; } }
+        public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -137,7 +134,7 @@ namespace UnityEngine
 
         public bool enabled
         {
-            get => on;
+            get { return on; }
             set
             {
                 if (on == value) return;
@@ -145,7 +142,7 @@ namespace UnityEngine
                 if (gameObject.live && awoken) Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled => on && gameObject.live;
+        public bool isActiveAndEnabled { get { return on && gameObject.live; } }
     }
 
     public class MonoBehaviour : Behaviour { }

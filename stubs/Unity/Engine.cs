@@ -61,8 +61,8 @@ namespace UnityEngine
         }
 
         // Input for the next frame.
-        public static void Pointer(Vector2 screenPoint) => Input.mousePosition = screenPoint;
-        public static void Key(KeyCode key) => Input.keys.Add(key);
+        public static void Pointer(Vector2 screenPoint) { Input.mousePosition = screenPoint; }
+        public static void Key(KeyCode key) { Input.keys.Add(key); }
 
         public static void Button(int button, bool down)
         {
@@ -148,15 +148,17 @@ namespace UnityEngine
             }
         }
 
-        static IEnumerable<GameObject> Below(GameObject go) =>
-            new[] { go }.Concat(go.transform.children.SelectMany(c => Below(c.gameObject)));
+        static IEnumerable<GameObject> Below(GameObject go)
+        {
+            return new GameObject[] { go }.Concat(go.transform.children.SelectMany(c => Below(c.gameObject)));
+        }
 
         // The serializer's defaults: "" for null strings, empty arrays for null arrays.
         internal static void Serialize(object o)
         {
             for (Type t = o.GetType(); t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && f.GetValue(o) == null)
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && f.GetValue(o) == null)
                     {
                         if (f.FieldType == typeof(string)) f.SetValue(o, "");
                         else if (f.FieldType.IsArray) f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
@@ -205,7 +207,7 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
                     if (f.DeclaringType.Assembly != typeof(Engine).Assembly && !f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
@@ -235,7 +237,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
     }
 
-    public enum KeyCode { None, Return, KeypadEnter, Tab, Escape, Space, M }
+    public enum KeyCode { Return, KeypadEnter, Tab, Escape, Space, M }
 
     public static class Input
     {
@@ -243,9 +245,9 @@ namespace UnityEngine
         internal static bool[] down = new bool[3], up = new bool[3], held = new bool[3];
 
         public static Vector3 mousePosition { get; internal set; }
-        public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-        public static bool GetMouseButtonDown(int button) => down[button];
-        public static bool GetMouseButtonUp(int button) => up[button];
+        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
+        public static bool GetMouseButtonDown(int button) { return down[button]; }
+        public static bool GetMouseButtonUp(int button) { return up[button]; }
 
         internal static void Clear()
         {
@@ -257,8 +259,8 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
+        public static void Log(object message) { Console.WriteLine(message); }
+        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
     }
 
     // Kept in memory; Save writes them to a file in the working folder, read back at first use.
@@ -283,13 +285,17 @@ namespace UnityEngine
             }
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-        public static int GetInt(string key, int defaultValue = 0) =>
-            Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
-        public static void SetFloat(string key, float value) => Values[key] = value.ToString("R", CultureInfo.InvariantCulture);
-        public static void SetInt(string key, int value) => Values[key] = value.ToString(CultureInfo.InvariantCulture);
-        public static void Save() => File.WriteAllLines(FileName, Values.Select(p => p.Key + "=" + p.Value));
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            return Values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
+        }
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
+        }
+        public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
+        public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
+        public static void Save() { File.WriteAllLines(FileName, Values.Select(p => p.Key + "=" + p.Value)); }
     }
 
     public static class Screen
@@ -299,7 +305,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static void Quit() => Engine.quit = true;
+        public static void Quit() { Engine.quit = true; }
     }
 }
 
@@ -308,6 +314,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         // Loaded at the end of the frame.
-        public static void LoadScene(string sceneName) => Engine.pendingScene = sceneName;
+        public static void LoadScene(string sceneName) { Engine.pendingScene = sceneName; }
     }
 }

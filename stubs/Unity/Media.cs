@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: placeholder assets, audio, cameras, canvases, 2D light and video.
-// Nothing is drawn or heard: audio sources keep the clips they played, video players keep time.
+// Nothing is drawn or heard: audio sources print (sound: name), video players keep time.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -17,20 +16,17 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        [NonSerialized] public List<AudioClip> played = new List<AudioClip>();
         bool playing;
 
-        public bool isPlaying => playing;
+        public bool isPlaying { get { return playing; } }
 
         public void Play()
         {
             playing = clip != null;
-            if (playing) played.Add(clip);
         }
 
         public void PlayOneShot(AudioClip c)
         {
-            played.Add(c);
             Console.WriteLine("(sound: " + c.name + ")");
         }
     }
@@ -51,10 +47,10 @@ namespace UnityEngine
             get
             {
                 Canvas root = this;
-                for (Transform t = transform.parent; t is not null; t = t.parent)
+                for (Transform t = transform.parent; !ReferenceEquals(t, null); t = t.parent)
                 {
                     Canvas c = t.gameObject.GetComponent<Canvas>();
-                    if (c is not null) root = c;
+                    if (c != null) root = c;
                 }
                 return root;
             }
@@ -82,7 +78,7 @@ namespace UnityEngine.Video
     {
         public double length;
         public double frameRate = 30.0;
-        public ulong frameCount => (ulong)(length * frameRate);
+        public ulong frameCount { get { return (ulong)(length * frameRate); } }
     }
 
     // Keeps the time of its clip: a playing player advances by the frame's deltaTime; at the end it
@@ -99,7 +95,7 @@ namespace UnityEngine.Video
 
         public VideoClip clip
         {
-            get => videoClip;
+            get { return videoClip; }
             set
             {
                 videoClip = value;
@@ -107,20 +103,19 @@ namespace UnityEngine.Video
             }
         }
 
-        public bool isPrepared => prepared;
-        public bool isPlaying => playing;
-        public double time { get => t; set => t = value; }
-        public double length => videoClip == null ? 0.0 : videoClip.length;
-        public ulong frameCount => videoClip == null ? 0UL : videoClip.frameCount;
-        double Rate => videoClip == null ? 30.0 : videoClip.frameRate;
+        public bool isPrepared { get { return prepared; } }
+        public bool isPlaying { get { return playing; } }
+        public double time { get { return t; } }
+        public double length { get { return videoClip == null ? 0.0 : videoClip.length; } }
+        public ulong frameCount { get { return videoClip == null ? 0UL : videoClip.frameCount; } }
+        double Rate { get { return videoClip == null ? 30.0 : videoClip.frameRate; } }
 
         public long frame
         {
-            get => (long)(t * Rate);
-            set => t = value / Rate;
+            set { t = value / Rate; }
         }
 
-        public void Prepare() => prepared = videoClip != null;
+        public void Prepare() { prepared = videoClip != null; }
 
         public void Play()
         {
@@ -141,7 +136,7 @@ namespace UnityEngine.Video
             t = 0.0;
         }
 
-        void OnDisable() => Stop();
+        void OnDisable() { Stop(); }
 
         internal void Advance(float dt)
         {
@@ -154,7 +149,7 @@ namespace UnityEngine.Video
                 t = length;
                 playing = false;
             }
-            loopPointReached?.Invoke(this);
+            if (loopPointReached != null) loopPointReached(this);
         }
     }
 }

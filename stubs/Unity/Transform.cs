@@ -9,13 +9,12 @@ namespace UnityEngine
         [NonSerialized] internal Transform parentT;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
 
-        public Transform parent { get => parentT; set => SetParent(value); }
-        public Transform GetChild(int index) => children[index];
+        public Transform parent { get { return parentT; } }
         public virtual Vector3 position { get; set; }
 
-        List<Transform> Siblings() => parentT is null ? Engine.roots : parentT.children;
+        List<Transform> Siblings() { return ReferenceEquals(parentT, null) ? Engine.roots : parentT.children; }
 
-        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p) { SetParent(p, true); }
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -27,9 +26,8 @@ namespace UnityEngine
             Engine.Refresh(gameObject);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public int GetSiblingIndex() => Siblings().IndexOf(this);
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public void SetSiblingIndex(int index)
         {
@@ -40,7 +38,7 @@ namespace UnityEngine
 
         public bool IsChildOf(Transform t)
         {
-            for (Transform x = this; x is not null; x = x.parentT)
+            for (Transform x = this; !ReferenceEquals(x, null); x = x.parentT)
                 if (ReferenceEquals(x, t)) return true;
             return false;
         }
@@ -48,12 +46,12 @@ namespace UnityEngine
         public Transform Find(string n)
         {
             foreach (Transform c in children)
-                if (c.name == n) return c;
+                if (c.gameObject.name == n) return c;
             return null;
         }
 
         // No rotation or scale: local space is world space moved to the pivot.
-        public Vector3 InverseTransformPoint(Vector3 p) => p - position;
+        public Vector3 InverseTransformPoint(Vector3 p) { return p - position; }
     }
 
     public sealed class RectTransform : Transform
@@ -64,12 +62,12 @@ namespace UnityEngine
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta = new Vector2(100f, 100f);
 
-        RectTransform Parent => parentT as RectTransform;
+        RectTransform Parent { get { return parentT as RectTransform; } }
 
         Vector2 Size()
         {
             RectTransform p = Parent;
-            if (p is null) return sizeDelta;
+            if (ReferenceEquals(p, null)) return sizeDelta;
             Vector2 ps = p.Size();
             return new Vector2(ps.x * (anchorMax.x - anchorMin.x), ps.y * (anchorMax.y - anchorMin.y)) + sizeDelta;
         }
@@ -89,7 +87,7 @@ namespace UnityEngine
             get
             {
                 RectTransform p = Parent;
-                if (p is null) return anchoredPosition;
+                if (ReferenceEquals(p, null)) return anchoredPosition;
                 Rect r = p.rect;
                 Vector2 local = new Vector2(r.xMin + r.width * Mathf.Lerp(anchorMin.x, anchorMax.x, pivot.x),
                                             r.yMin + r.height * Mathf.Lerp(anchorMin.y, anchorMax.y, pivot.y));
@@ -100,7 +98,7 @@ namespace UnityEngine
 
         public Vector2 offsetMin
         {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
+            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
             set
             {
                 Vector2 change = value - offsetMin;
@@ -111,7 +109,7 @@ namespace UnityEngine
 
         public Vector2 offsetMax
         {
-            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
+            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
             set
             {
                 Vector2 change = value - offsetMax;
@@ -158,64 +156,59 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
+        public float xMin { get { return x; } }
+        public float yMin { get { return y; } }
+        public float xMax { get { return x + width; } }
+        public float yMax { get { return y + height; } }
     }
 
     public struct Vector2
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero => new Vector2(0f, 0f);
-        public static Vector2 one => new Vector2(1f, 1f);
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => new Vector2(Mathf.Lerp(a.x, b.x, t), Mathf.Lerp(a.y, b.y, t));
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override string ToString() => "(" + x + ", " + y + ")";
+        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
+        public static Vector2 one { get { return new Vector2(1f, 1f); } }
+        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
+        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
+        public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
+        public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return new Vector2(Mathf.Lerp(a.x, b.x, t), Mathf.Lerp(a.y, b.y, t)); }
+        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
+        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
     }
 
     public struct Vector3
     {
         public float x, y, z;
         public Vector3(float x, float y, float z = 0f) { this.x = x; this.y = y; this.z = z; }
-        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
     }
 
     public struct Color
     {
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public static Color white => new Color(1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f);
+        public static Color white { get { return new Color(1f, 1f, 1f); } }
+        public static Color black { get { return new Color(0f, 0f, 0f); } }
     }
 
     public static class ColorUtility
     {
         public static string ToHtmlStringRGBA(Color c)
         {
-            string Hex(float v) => Mathf.RoundToInt(Mathf.Clamp01(v) * 255f).ToString("X2");
+            string Hex(float v) { return Mathf.RoundToInt(Mathf.Clamp01(v) * 255f).ToString("X2"); }
             return Hex(c.r) + Hex(c.g) + Hex(c.b) + Hex(c.a);
         }
     }
 
     public static class Mathf
     {
-        public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static float Clamp01(float v) => Clamp(v, 0f, 1f);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
+        public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
+        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+        public static int RoundToInt(float f) { return (int)Math.Round(f); }
 
         public static float SmoothStep(float from, float to, float t)
         {

@@ -19,14 +19,14 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
-        public void AddListener(UnityAction call) => calls.Add(call);
+        public void AddListener(UnityAction call) { calls.Add(call); }
         public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => calls.Add(call);
+        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
     }
 }
@@ -37,8 +37,8 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public Canvas canvas => GetComponentInParent<Canvas>();
-        public RectTransform rectTransform => (RectTransform)transform;
+        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+        public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
     public class Image : Graphic
@@ -56,7 +56,7 @@ namespace UnityEngine.UI
     public class Button : Selectable
     {
         public UnityEvent onClick = new UnityEvent();
-        internal override void Click() => onClick.Invoke();
+        internal override void Click() { onClick.Invoke(); }
     }
 
     public class Toggle : Selectable
@@ -66,7 +66,7 @@ namespace UnityEngine.UI
 
         public bool isOn
         {
-            get => state;
+            get { return state; }
             set
             {
                 if (state == value) return;
@@ -75,8 +75,8 @@ namespace UnityEngine.UI
             }
         }
 
-        public void SetIsOnWithoutNotify(bool value) => state = value;
-        internal override void Click() => isOn = !isOn;
+        public void SetIsOnWithoutNotify(bool value) { state = value; }
+        internal override void Click() { isOn = !isOn; }
     }
 
     public class Slider : Selectable
@@ -87,7 +87,7 @@ namespace UnityEngine.UI
 
         public float value
         {
-            get => current;
+            get { return current; }
             set
             {
                 float v = Mathf.Clamp(value, minValue, maxValue);
@@ -97,7 +97,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public void SetValueWithoutNotify(float v) => current = Mathf.Clamp(v, minValue, maxValue);
+        public void SetValueWithoutNotify(float v) { current = Mathf.Clamp(v, minValue, maxValue); }
     }
 
     public class ScrollRect : Behaviour
@@ -143,7 +143,8 @@ namespace UnityEngine.UI
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
             foreach (Transform c in layoutRoot.children) ForceRebuildLayoutImmediate((RectTransform)c);
-            layoutRoot.GetComponent<VerticalLayoutGroup>()?.Rebuild();
+            VerticalLayoutGroup g = layoutRoot.GetComponent<VerticalLayoutGroup>();
+            if (g != null) g.Rebuild();
         }
     }
 
@@ -153,9 +154,9 @@ namespace UnityEngine.UI
         public static float GetPreferredHeight(RectTransform rect)
         {
             TMP_Text text = rect.GetComponent<TMP_Text>();
-            if (text is not null) return text.preferredHeight;
+            if (text != null) return text.preferredHeight;
             VerticalLayoutGroup g = rect.GetComponent<VerticalLayoutGroup>();
-            if (g is null) return rect.rect.height;
+            if (g == null) return rect.rect.height;
             List<Transform> shown = rect.children.Where(c => c.gameObject.activeSelf).ToList();
             return g.padding.top + g.padding.bottom + shown.Sum(c => GetPreferredHeight((RectTransform)c)) + g.spacing * Math.Max(0, shown.Count - 1);
         }
@@ -193,10 +194,10 @@ namespace UnityEngine.EventSystems
 
         static bool Blocked(GameObject go)
         {
-            for (Transform t = go.transform; t is not null; t = t.parent)
+            for (Transform t = go.transform; !ReferenceEquals(t, null); t = t.parent)
             {
                 CanvasGroup g = t.gameObject.GetComponent<CanvasGroup>();
-                if (g is not null && g.on && !g.blocksRaycasts) return true;
+                if (g != null && g.on && !g.blocksRaycasts) return true;
             }
             return false;
         }
@@ -206,7 +207,7 @@ namespace UnityEngine.EventSystems
             List<RaycastResult> hits = new List<RaycastResult>();
             RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, hits);
             Selectable s = hits.Count > 0 ? hits[0].gameObject.GetComponentInParent<Selectable>() : null;
-            return s is not null && s.interactable && s.isActiveAndEnabled ? s : null;
+            return s != null && s.interactable && s.isActiveAndEnabled ? s : null;
         }
 
         // The input module: a press and release of the left button on the same selectable clicks it;
@@ -223,7 +224,7 @@ namespace UnityEngine.EventSystems
             }
             if (Input.up[0])
             {
-                if (pressed is not null && ReferenceEquals(Hit(), pressed)) pressed.Click();
+                if (pressed != null && ReferenceEquals(Hit(), pressed)) pressed.Click();
                 pressed = null;
             }
         }
@@ -240,28 +241,34 @@ namespace TMPro
 
         public string text
         {
-            get => value;
-            set => this.value = value ?? "";
+            get { return value; }
+            set { this.value = value != null ? value : ""; }
         }
 
-        public float preferredHeight => value == "" ? 0f : (value.Count(c => c == '\n') + 1) * lineHeight;
+        public float preferredHeight { get { return value == "" ? 0f : (value.Count(c => c == '\n') + 1) * lineHeight; } }
 
-        public TMP_TextInfo textInfo => new TMP_TextInfo
+        public TMP_TextInfo textInfo
         {
-            linkInfo = Regex.Matches(value, "<link=\"([^\"]*)\">").Select(m => new TMP_LinkInfo { id = m.Groups[1].Value }).ToArray()
-        };
+            get
+            {
+                return new TMP_TextInfo
+                {
+                    linkInfo = Regex.Matches(value, "<link=\"([^\"]*)\">").Select(m => new TMP_LinkInfo { id = m.Groups[1].Value }).ToArray()
+                };
+            }
+        }
     }
 
     public class TMP_TextInfo
     {
         public TMP_LinkInfo[] linkInfo;
-        public int linkCount => linkInfo.Length;
+        public int linkCount { get { return linkInfo.Length; } }
     }
 
     public struct TMP_LinkInfo
     {
         internal string id;
-        public string GetLinkID() => id;
+        public string GetLinkID() { return id; }
     }
 
     public static class TMP_TextUtilities

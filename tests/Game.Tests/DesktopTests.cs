@@ -13,8 +13,8 @@ public class DesktopTests
         return Play.Do("wait 2", "show");
     }
 
-    static bool Above(string shown, string top, string below) => shown.IndexOf(top) > shown.IndexOf(below);
-    static float Light() => Play.Get<Light2D>("RoomLight").intensity;
+    static bool Above(string shown, string top, string below) { return shown.IndexOf(top) > shown.IndexOf(below); }
+    static float Light() { return Play.Get<Light2D>("RoomLight").intensity; }
 
     // Frame by frame until the blackout darkens the room.
     static void WaitForDark(float seconds)
@@ -23,7 +23,7 @@ public class DesktopTests
         Assert.True(Light() < 1f);
     }
 
-    static string Timer(string shown, string name) => shown.Substring(shown.IndexOf(name + ": ") + name.Length, 7);
+    static string Timer(string shown, string name) { return shown.Substring(shown.IndexOf(name + ": ") + name.Length, 7); }
 
     [Fact]
     public void FoldersStartClosedAndOnlyOneIsOpen()
@@ -50,7 +50,7 @@ public class DesktopTests
         Assert.True(Above(Play.Do("click PlayerWindow 0.005 0.5", "show"), "PlayerTitle", "ChatTitle"));
         Play.Do("click PlayerClose");
 
-        var msg = Play.Get<RectTransform>("MessengerWindow");
+        RectTransform msg = Play.Get<RectTransform>("MessengerWindow");
         Play.Do("point MessengerTitleBar", "down", "point Desktop 0.3 0.9");
         Assert.Equal(new Vector2(576, 572), msg.anchoredPosition);
         // past the bottom-left corner it stops at the desktop's edges
@@ -60,7 +60,7 @@ public class DesktopTests
         Play.Do("point MessengerMaximize", "down", "point Desktop 0.9 0.9", "up");
         Assert.Equal(new Vector2(500, 380), msg.anchoredPosition);
 
-        var full = new Rect(-960, -520, 1920, 1040);
+        Rect full = new Rect(-960, -520, 1920, 1040);
         Play.Do("click MessengerMaximize", "wait 0.1");
         Assert.InRange(msg.rect.width, 1100f, 1800f);
         Play.Do("wait 0.2");
@@ -79,7 +79,7 @@ public class DesktopTests
     public void AWindowLargerThanTheDesktopKeepsToItsTopLeftWhileDragged()
     {
         Materials();
-        var msg = Play.Get<RectTransform>("MessengerWindow");
+        RectTransform msg = Play.Get<RectTransform>("MessengerWindow");
         msg.sizeDelta = new Vector2(2400, 1200);
         Play.Do("point MessengerTitleBar", "down");
         foreach (string to in new[] { "0.5 0.5", "0 0", "1 1", "1 0" })

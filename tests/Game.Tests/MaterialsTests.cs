@@ -17,9 +17,9 @@ public class MaterialsTests
     }
 
     // Runs the commands, then show.
-    static string Show(params string[] commands) => Play.Do(commands.Append("show").ToArray());
-    static int Count(string name) => Engine.All().Count(go => go.name == name && go.activeInHierarchy);
-    static string Sprite(string name) => Play.Get<Image>(name).sprite.name;
+    static string Show(params string[] commands) { return Play.Do(commands.Append("show").ToArray()); }
+    static int Count(string name) { return Engine.All().Count(go => go.name == name && go.activeInHierarchy); }
+    static string Sprite(string name) { return Play.Get<Image>(name).sprite.name; }
 
     [Fact]
     public void CameraFootageMarksPlayedMomentsAndExaminedZonesGoToTheNotebook()
@@ -126,10 +126,13 @@ public class MaterialsTests
     }
 
     // Five witness lines (tab 3), one interrogation line (tab 2); the notebook left open.
-    static void MarkSix() => Play.Do("click WitnessesFolder", "click Witness1File", "click StatementText 0.5 0.7",
-        "click StatementText 0.5 0.3", "click StatementText 0.5 0.1", "click Witness2File", "click StatementText 0.5 0.6",
-        "click StatementText 0.5 0.1", "click WitnessClose", "click InterrogationsFolder", "click Interrogation1File",
-        "wait 10", "click MarkButton", "click PlayerClose", "key Tab", "wait 0.1");
+    static void MarkSix()
+    {
+        Play.Do("click WitnessesFolder", "click Witness1File", "click StatementText 0.5 0.7",
+            "click StatementText 0.5 0.3", "click StatementText 0.5 0.1", "click Witness2File", "click StatementText 0.5 0.6",
+            "click StatementText 0.5 0.1", "click WitnessClose", "click InterrogationsFolder", "click Interrogation1File",
+            "wait 10", "click MarkButton", "click PlayerClose", "key Tab", "wait 0.1");
+    }
 
     [Fact]
     public void NotebookOpensOnTabAndIconAndShowsItsTabsAndPages()

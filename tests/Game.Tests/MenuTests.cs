@@ -16,8 +16,8 @@ public class MenuTests
         for (int i = 0; i < 200 && Program.Find("Intro") == null; i++) Play.Do("wait 0.02");
     }
 
-    static float Volume(string name) => Play.Get<AudioSource>(name).volume;
-    static float Overlay() => Play.Get<CanvasGroup>("FadeOverlay").alpha;
+    static float Volume(string name) { return Play.Get<AudioSource>(name).volume; }
+    static float Overlay() { return Play.Get<CanvasGroup>("FadeOverlay").alpha; }
 
     [Fact]
     public void NewInvestigationFadesTheMenuAndMusicOutInRealTimeIgnoringClicksThenLoadsTheGame()

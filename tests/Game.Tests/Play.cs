@@ -38,14 +38,16 @@ public static class Play
     public static void Reply()
     {
         for (int i = 0; i < 60 && !Do("show").Contains("[Reply0Button]"); i++) Do("wait 0.5");
-        Do("click Reply0Button");
-        while (Get<Messenger>("Messenger").Busy()) Do("wait 0.5");
+        Assert.DoesNotContain("no active object", Do("click Reply0Button"));
+        Messenger messenger = Get<Messenger>("Messenger");
+        for (int i = 0; i < 120 && messenger.Busy(); i++) Do("wait 0.5");
+        Assert.False(messenger.Busy());
         Do("wait 0.1");
     }
 
     public static void Has(string shown, params string[] parts) { foreach (string p in parts) Assert.Contains(p, shown); }
     public static void Lacks(string shown, params string[] parts) { foreach (string p in parts) Assert.DoesNotContain(p, shown); }
-    public static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
+    public static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
 
     // Runs the commands and returns what they printed, the log included.
     public static string Do(params string[] commands)
@@ -62,5 +64,5 @@ public static class Play
         return log.ToString();
     }
 
-    public static T Get<T>(string name) => Program.Find(name).GetComponent<T>();
+    public static T Get<T>(string name) { return Program.Find(name).GetComponent<T>(); }
 }

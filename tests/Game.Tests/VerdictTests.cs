@@ -1,6 +1,6 @@
 // The verdict board, its endings and the statistics screen, driven as a player would.
-using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,15 +13,17 @@ public class VerdictTests
     static void Witness(int file, int lines, params int[] marked)
     {
         Play.Do("click WitnessesFolder", "click Witness" + file + "File");
-        foreach (int i in marked) Play.Do(FormattableString.Invariant($"click StatementText 0.5 {1 - (i + 0.5) / lines}"));
+        foreach (int i in marked) Play.Do("click StatementText 0.5 " + (1 - (i + 0.5) / lines).ToString(CultureInfo.InvariantCulture));
     }
 
-    static void Lanskaya3() => Play.Do("click InterrogationsFolder", "click Interrogation2File", "wait 25", "click MarkButton");
-    static void Camera1Moment0() => Play.Do("click CamerasFolder", "click Camera1File", "wait 8", "click ExamineButton", "click Zone(Clone)");
-    static void Board() => Play.Do("click VerdictButton", "click ConfirmYes", "wait 1");
-    static string Pin(int card, string target) =>
-        Play.Do("point EntryCard(Clone)#" + card, "down", "point " + target, "up", "wait 0.1");
-    static string Line(string text, string start) => text.Split('\n').FirstOrDefault(l => l.StartsWith(start));
+    static void Lanskaya3() { Play.Do("click InterrogationsFolder", "click Interrogation2File", "wait 25", "click MarkButton"); }
+    static void Camera1Moment0() { Play.Do("click CamerasFolder", "click Camera1File", "wait 8", "click ExamineButton", "click Zone(Clone)"); }
+    static void Board() { Play.Do("click VerdictButton", "click ConfirmYes", "wait 1"); }
+    static string Pin(int card, string target)
+    {
+        return Play.Do("point EntryCard(Clone)#" + card, "down", "point " + target, "up", "wait 0.1");
+    }
+    static string Line(string text, string start) { return text.Split('\n').FirstOrDefault(l => l.StartsWith(start)); }
 
     [Fact]
     public void VerdictButtonNeedsEvidenceAndTheBoardPinsAndFreesStickers()
@@ -112,12 +114,25 @@ public class VerdictTests
         Assert.Contains("[EndQuitButton]", shown);
     }
 
+    [Fact]
+    public void PointsEnoughWithoutAPairGiveEnding2()
+    {
+        Play.Materials();
+        Witness(1, 5, 3);
+        Witness(2, 4, 3);
+        Board();
+        Pin(1, "Suspect2Card");
+        Pin(2, "Suspect2Card");
+        string log = Play.Do("click Accuse2Button");
+        Assert.Contains("Очки обвинения: 4, пар: 0, ложных следов: 0", log);
+        Assert.Contains("Вердикт: концовка 2", log);
+    }
+
     [Theory]
-    [InlineData(0, false, "Дело закрыто", "ending_caught ending_caught_2")]
     [InlineData(1, true, "Дело закрыто. Слишком поздно", "ending_late")]
     [InlineData(2, false, "Расследование продолжается", "ending_open")]
     [InlineData(3, false, "Вы ошиблись", "wrong_voronov ending_wrong_2")]
-    public void TheFourEndingsWithTheirSlidesTurnedBySlideTime(int ending, bool late, string title, string slides)
+    public void TheOtherEndingsWithTheirSlidesTurnedBySlideTime(int ending, bool late, string title, string slides)
     {
         Play.Materials();
         Witness(2, 4, 3);
@@ -131,12 +146,13 @@ public class VerdictTests
         string log = Play.Do("click Accuse" + suspect + "Button");
         Assert.Contains("Вердикт: концовка " + ending, log);
         if (ending == 2) Assert.Contains("Очки обвинения: 3, пар: 1, ложных следов: 1", log);
-        var seen = new List<string>();
+        List<string> seen = new List<string>();
         string shown = "";
         for (int i = 0; i < 200 && Program.Find("EndGamePanel") == null; i++)
         {
             shown += Play.Do("wait 0.1", "show");
-            string sprite = Program.Find("EndingImage")?.GetComponent<Image>().sprite.name;
+            GameObject image = Program.Find("EndingImage");
+            string sprite = image != null ? image.GetComponent<Image>().sprite.name : null;
             if (sprite != null && !seen.Contains(sprite)) seen.Add(sprite);
         }
         Assert.Equal(slides, string.Join(" ", seen));
@@ -149,7 +165,8 @@ public class VerdictTests
     {
         Play.MainMenu();
         Play.Do("click NewGameButton", "wait 2", "key Return", "wait 2", "key Return");
-        while (Intro.playing) Play.Do("wait 0.02");
+        for (int i = 0; i < 500 && Intro.playing; i++) Play.Do("wait 0.02");
+        Assert.False(Intro.playing);
         float start = Time.time;
         Play.Reply();
         Camera1Moment0();
@@ -160,12 +177,13 @@ public class VerdictTests
         Pin(1, "Suspect1Card");
         Pin(2, "Suspect2Card");
         Pin(3, "Suspect2Card");
-        string unread = Line(Play.Do("show"), "MessengerBadgeText: ")?.Substring(20) ?? "0";
+        string badge = Line(Play.Do("show"), "MessengerBadgeText: ");
+        string unread = badge != null ? badge.Substring(20) : "0";
         Play.Do("click Accuse2Button");
         int t = (int)(Time.time - start);
         string stats = Play.Do("wait 4", "key Return", "wait 3", "key Return", "wait 7", "show");
         Assert.Contains(
-            $"StatsText: Время расследования: {t / 60:00}:{t % 60:00}\n" +
+            "StatsText: Время расследования: " + (t / 60).ToString("00") + ":" + (t % 60).ToString("00") + "\n" +
             "Записей в блокноте: 3\nУлик с камер: 1 из 8\nРеплик с допросов: 1\nФраз из показаний: 1\n" +
             "Улик в обвинении: 2\n\nБлокнот открыт: 3\nСтоп-кадров: 1\nНепрочитанных сообщений: " + unread + "\n", stats);
     }
@@ -186,14 +204,13 @@ public class VerdictTests
         Assert.Contains("EntryText: <b>Камера 1", shown);
 
         Play.Do("point VerdictTitle", "wait 0.1");
-        Transform area = Play.Get<Transform>("Suspect1Stickers");
-        float[] x = Enumerable.Range(0, 5).Select(k => ((RectTransform)area.GetChild(k)).anchoredPosition.x).ToArray();
+        float[] x = Enumerable.Range(1, 5).Select(k => Play.Get<RectTransform>("Sticker(Clone)#" + k).anchoredPosition.x).ToArray();
         Assert.Equal(new float[] { 0, 80, 160, 240, 320 }, x); // 120 wide in 440: a step of 80, overlapping
-        Transform second = area.GetChild(1);
+        GameObject second = Program.Find("Sticker(Clone)#2");
         Play.Do("point Sticker(Clone)#2 0.3 0.5", "wait 0.1");
-        Assert.Equal(4, second.GetSiblingIndex());
+        Assert.Same(second, Program.Find("Sticker(Clone)#5"));
         Play.Do("point VerdictTitle", "wait 0.1");
-        Assert.Equal(1, second.GetSiblingIndex());
+        Assert.Same(second, Program.Find("Sticker(Clone)#2"));
     }
 
     [Fact]
