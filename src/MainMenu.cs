@@ -29,7 +29,7 @@ public class MainMenu : MonoBehaviour
     float fadeTimer;
 
     const string GameSceneName = "game";
-    const string FullscreenKey = "Fullscreen";
+    public const string FullscreenKey = "Fullscreen";
 
     void Start()
     {

@@ -148,6 +148,6 @@ public class PauseMenu : MonoBehaviour
     {
         Screen.fullScreen = isOn;
         // Same key as the main menu uses, so the choice carries between them.
-        PlayerPrefs.SetInt("Fullscreen", isOn ? 1 : 0);
+        PlayerPrefs.SetInt(MainMenu.FullscreenKey, isOn ? 1 : 0);
     }
 }
