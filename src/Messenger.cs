@@ -66,7 +66,7 @@ public class Messenger : MonoBehaviour
             {
                 bubble = playerPrefab;
             }
-            Object.Instantiate(bubble, chatLists[chatIndex]).
+            Instantiate(bubble, chatLists[chatIndex]).
                 GetComponentInChildren<TMP_Text>().text = data.archiveText[i];
             MoveUp(chatIndex);
             scrollDown[chatIndex] = true;
@@ -79,7 +79,7 @@ public class Messenger : MonoBehaviour
             {
                 bubble = playerPrefab;
             }
-            Object.Instantiate(bubble, chatLists[0]).
+            Instantiate(bubble, chatLists[0]).
                 GetComponentInChildren<TMP_Text>().text = data.andreiArchiveText[i];
             MoveUp(0);
             scrollDown[0] = true;
@@ -182,7 +182,7 @@ public class Messenger : MonoBehaviour
         answer = index;
         replyPanel.SetActive(false);
         // The player's reply is added as a bubble to the chat where the question was asked.
-        Object.Instantiate(playerPrefab, chatLists[replyChat]).
+        Instantiate(playerPrefab, chatLists[replyChat]).
             GetComponentInChildren<TMP_Text>().text = replyText[index];
         scrollDown[replyChat] = true;
     }
@@ -249,7 +249,7 @@ public class Messenger : MonoBehaviour
             typingLeft -= Time.deltaTime;
             if (typingLeft <= 0)
             {
-                Object.Instantiate(incomingPrefab[chat], chatLists[chat]).
+                Instantiate(incomingPrefab[chat], chatLists[chat]).
                     GetComponentInChildren<TMP_Text>().text = queueText[0];
                 scrollDown[chat] = true;
 
