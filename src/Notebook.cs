@@ -5,11 +5,11 @@ using TMPro;
 
 public class Notebook : MonoBehaviour
 {
-    public UnityEngine.UI.Button[] tabs;
+    public Button[] tabs;
     public RectTransform page;      //страница блокнота, внутри неё карточки записей
     public GameObject entryPrefab;  //шаблон карточки
-    public UnityEngine.UI.Button prevButton;
-    public UnityEngine.UI.Button nextButton;
+    public Button prevButton;
+    public Button nextButton;
     public TMP_Text pageText;       //подпись пагинации вида «1 / 4»
     public Sounds sounds;
 

@@ -55,7 +55,7 @@ public class VideoControls : MonoBehaviour
         {
             // Slider value 0..1 maps to frames 0..frameCount-1; at 0.5 with 101 frames it seeks
             // frame 50.
-            player.frame = (long)(timeline.value * ((float)player.frameCount - 1f));
+            player.frame = (long)(timeline.value * (player.frameCount - 1f));
 
             if (Input.GetMouseButtonUp(0))
             {
