@@ -61,10 +61,10 @@ public class Verdict : MonoBehaviour
         endGamePanel.SetActive(false);
         for (int i = 0; i < stickerAreas.Length; i++)
         {
-            HorizontalLayoutGroup hg = stickerAreas[i].GetComponent<HorizontalLayoutGroup>();
+            HorizontalLayoutGroup layoutGroup = stickerAreas[i].GetComponent<HorizontalLayoutGroup>();
             // Sticker positions are set by hand in LayoutStickers, so an attached layout group
             // would fight those positions.
-            if (hg != null) hg.enabled = false;
+            if (layoutGroup != null) layoutGroup.enabled = false;
         }
         // Without an assigned image, a full-panel Image is built so endings can still show slides.
         if (endingImage == null)
@@ -144,8 +144,8 @@ public class Verdict : MonoBehaviour
                 // Walked backwards so RemoveAt does not shift the indexes still to be checked.
                 for (int i = stickerObject.Count - 1; i >= 0; i--)
                 {
-                    Button sb = stickerObject[i].GetComponentInChildren<Button>();
-                    if (sb != null && hit.IsChildOf(sb.transform))
+                    Button removeButton = stickerObject[i].GetComponentInChildren<Button>();
+                    if (removeButton != null && hit.IsChildOf(removeButton.transform))
                     {
                         // Removing the id from crossed frees that notebook entry to be dragged
                         // again.
@@ -166,22 +166,22 @@ public class Verdict : MonoBehaviour
                     bool onDelete = owner != null && owner.transform.IsChildOf(notebook.cards[i].transform);
                     if (dragged == null && !onDelete && notebook.cards[i].activeInHierarchy && hit.IsChildOf(notebook.cards[i].transform))
                     {
-                        int e = notebook.cardEntry[i];
+                        int entry = notebook.cardEntry[i];
                         // An entry already pinned to any suspect is crossed out and cannot be
                         // pinned twice.
-                        if (!notebook.crossed.Contains(notebook.entryId[e]))
+                        if (!notebook.crossed.Contains(notebook.entryId[entry]))
                         {
-                            draggedEntry = e;
+                            draggedEntry = entry;
                             dragged = Instantiate(stickerPrefab, verdictPanel.transform.parent);
                             dragged.transform.SetAsLastSibling();
                             // The dragged copy ignores raycasts so the drop raycast hits the
                             // suspect card beneath it, not the sticker itself.
                             dragged.AddComponent<CanvasGroup>().blocksRaycasts = false;
-                            Button db = dragged.GetComponentInChildren<Button>();
-                            if (db != null) db.gameObject.SetActive(false);
-                            string head = notebook.entrySource[e];
-                            if (notebook.entryTime[e] != "") head += ", " + notebook.entryTime[e];
-                            dragged.GetComponentInChildren<TMP_Text>().text = "<b>" + head + "</b>\n" + notebook.entryText[e];
+                            Button removeButton = dragged.GetComponentInChildren<Button>();
+                            if (removeButton != null) removeButton.gameObject.SetActive(false);
+                            string head = notebook.entrySource[entry];
+                            if (notebook.entryTime[entry] != "") head += ", " + notebook.entryTime[entry];
+                            dragged.GetComponentInChildren<TMP_Text>().text = "<b>" + head + "</b>\n" + notebook.entryText[entry];
                         }
                     }
                 }
