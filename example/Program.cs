@@ -65,7 +65,7 @@ public static class Program
 
     static void Mouse(int button, bool down)
     {
-        Engine.Button(button, down);
+        Engine.MouseButton(button, down);
         Engine.Frame(FrameTime);
     }
 

@@ -14,8 +14,8 @@ namespace UnityEngine
         // As in Unity, a destroyed object compares equal to null.
         public static bool operator ==(Object a, Object b)
         {
-            bool an = ReferenceEquals(a, null) || a.destroyed, bn = ReferenceEquals(b, null) || b.destroyed;
-            return an || bn ? an && bn : ReferenceEquals(a, b);
+            bool aNull = ReferenceEquals(a, null) || a.destroyed, bNull = ReferenceEquals(b, null) || b.destroyed;
+            return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public override bool Equals(object other) { return ReferenceEquals(this, other); }
@@ -42,29 +42,29 @@ namespace UnityEngine
 
     public sealed class GameObject : Object
     {
-        [NonSerialized] internal bool self = true, live;
+        [NonSerialized] internal bool selfActive = true, live;
         [NonSerialized] internal List<Component> components = new List<Component>();
-        [NonSerialized] readonly Transform root;
+        [NonSerialized] readonly Transform ownTransform;
 
         // Every object gets a RectTransform; a new object is an active root of the scene.
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            root = new RectTransform();
-            Attach(root);
-            Engine.roots.Add(root);
+            ownTransform = new RectTransform();
+            Attach(ownTransform);
+            Engine.roots.Add(ownTransform);
             live = true;
             foreach (Type t in components) AddComponent(t);
         }
 
-        public Transform transform { get { return root; } }
-        public bool activeSelf { get { return self; } }
-        public bool activeInHierarchy { get { return self && !destroyed && (ReferenceEquals(root.parentT, null) || root.parentT.gameObject.activeInHierarchy); } }
+        public Transform transform { get { return ownTransform; } }
+        public bool activeSelf { get { return selfActive; } }
+        public bool activeInHierarchy { get { return selfActive && !destroyed && (ReferenceEquals(ownTransform.parentTransform, null) || ownTransform.parentTransform.gameObject.activeInHierarchy); } }
 
         public void SetActive(bool value)
         {
-            if (self == value) return;
-            self = value;
+            if (selfActive == value) return;
+            selfActive = value;
             Engine.Refresh(this);
         }
 
@@ -78,7 +78,7 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (typeof(Transform).IsAssignableFrom(type)) return root;
+            if (typeof(Transform).IsAssignableFrom(type)) return ownTransform;
             Component c = (Component)Activator.CreateInstance(type, true);
             Engine.Serialize(c);
             Attach(c);
@@ -96,10 +96,10 @@ namespace UnityEngine
         // Without includeInactive, objects switched off themselves are skipped.
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            if (!includeInactive && !self) return default;
+            if (!includeInactive && !selfActive) return default;
             T found = GetComponent<T>();
             if (found != null) return found;
-            foreach (Transform child in root.children)
+            foreach (Transform child in ownTransform.children)
             {
                 found = child.gameObject.GetComponentInChildren<T>(includeInactive);
                 if (found != null) return found;
@@ -109,7 +109,7 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>()
         {
-            for (Transform t = root; !ReferenceEquals(t, null); t = t.parentT)
+            for (Transform t = ownTransform; !ReferenceEquals(t, null); t = t.parentTransform)
             {
                 T found = t.gameObject.GetComponent<T>();
                 if (found != null) return found;

@@ -64,7 +64,7 @@ namespace UnityEngine
         public static void Pointer(Vector2 screenPoint) { Input.mousePosition = screenPoint; }
         public static void Key(KeyCode key) { Input.keys.Add(key); }
 
-        public static void Button(int button, bool down)
+        public static void MouseButton(int button, bool down)
         {
             if (down) Input.down[button] = true;
             else Input.up[button] = true;
@@ -137,7 +137,7 @@ namespace UnityEngine
         static void Kill(GameObject go)
         {
             if (go.destroyed) return;
-            go.self = false;
+            go.selfActive = false;
             Refresh(go);
             go.transform.SetParent(null, false);
             roots.Remove(go.transform);
@@ -183,7 +183,7 @@ namespace UnityEngine
             GameObject go = new GameObject(o.name);
             roots.Remove(go.transform);
             go.live = false;
-            go.self = o.self;
+            go.selfActive = o.selfActive;
             map[o] = go;
             map[o.transform] = go.transform;
             foreach (Component c in o.components)
@@ -196,7 +196,7 @@ namespace UnityEngine
             foreach (Transform child in o.transform.children)
             {
                 Transform t = Copy(child.gameObject, map).transform;
-                t.parentT = go.transform;
+                t.parentTransform = go.transform;
                 go.transform.children.Add(t);
             }
             return go;

@@ -91,7 +91,7 @@ namespace UnityEngine.Video
 
         VideoClip videoClip;
         bool prepared, playing;
-        double t;
+        double playbackTime;
 
         public VideoClip clip
         {
@@ -105,14 +105,14 @@ namespace UnityEngine.Video
 
         public bool isPrepared { get { return prepared; } }
         public bool isPlaying { get { return playing; } }
-        public double time { get { return t; } }
+        public double time { get { return playbackTime; } }
         public double length { get { return videoClip == null ? 0.0 : videoClip.length; } }
         public ulong frameCount { get { return videoClip == null ? 0UL : videoClip.frameCount; } }
         double Rate { get { return videoClip == null ? 30.0 : videoClip.frameRate; } }
 
         public long frame
         {
-            set { t = value / Rate; }
+            set { playbackTime = value / Rate; }
         }
 
         public void Prepare() { prepared = videoClip != null; }
@@ -133,7 +133,7 @@ namespace UnityEngine.Video
         {
             playing = false;
             prepared = false;
-            t = 0.0;
+            playbackTime = 0.0;
         }
 
         void OnDisable() { Stop(); }
@@ -141,12 +141,12 @@ namespace UnityEngine.Video
         internal void Advance(float dt)
         {
             if (!playing) return;
-            t += dt;
-            if (t < length) return;
-            if (isLooping) t -= length;
+            playbackTime += dt;
+            if (playbackTime < length) return;
+            if (isLooping) playbackTime -= length;
             else
             {
-                t = length;
+                playbackTime = length;
                 playing = false;
             }
             if (loopPointReached != null) loopPointReached(this);

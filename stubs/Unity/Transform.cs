@@ -6,13 +6,13 @@ namespace UnityEngine
 {
     public class Transform : Component
     {
-        [NonSerialized] internal Transform parentT;
+        [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
 
-        public Transform parent { get { return parentT; } }
+        public Transform parent { get { return parentTransform; } }
         public virtual Vector3 position { get; set; }
 
-        List<Transform> Siblings() { return ReferenceEquals(parentT, null) ? Engine.roots : parentT.children; }
+        List<Transform> Siblings() { return ReferenceEquals(parentTransform, null) ? Engine.roots : parentTransform.children; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -20,7 +20,7 @@ namespace UnityEngine
         {
             Vector3 world = position;
             Siblings().Remove(this);
-            parentT = p;
+            parentTransform = p;
             Siblings().Add(this);
             if (worldPositionStays) position = world;
             Engine.Refresh(gameObject);
@@ -38,15 +38,15 @@ namespace UnityEngine
 
         public bool IsChildOf(Transform t)
         {
-            for (Transform x = this; !ReferenceEquals(x, null); x = x.parentT)
+            for (Transform x = this; !ReferenceEquals(x, null); x = x.parentTransform)
                 if (ReferenceEquals(x, t)) return true;
             return false;
         }
 
-        public Transform Find(string n)
+        public Transform Find(string childName)
         {
             foreach (Transform c in children)
-                if (c.gameObject.name == n) return c;
+                if (c.gameObject.name == childName) return c;
             return null;
         }
 
@@ -62,7 +62,7 @@ namespace UnityEngine
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta = new Vector2(100f, 100f);
 
-        RectTransform Parent { get { return parentT as RectTransform; } }
+        RectTransform Parent { get { return parentTransform as RectTransform; } }
 
         Vector2 Size()
         {

@@ -237,15 +237,15 @@ namespace TMPro
     {
         // A fixed height per text line.
         public const float lineHeight = 20f;
-        string value = "";
+        string content = "";
 
         public string text
         {
-            get { return value; }
-            set { this.value = value != null ? value : ""; }
+            get { return content; }
+            set { content = value != null ? value : ""; }
         }
 
-        public float preferredHeight { get { return value == "" ? 0f : (value.Count(c => c == '\n') + 1) * lineHeight; } }
+        public float preferredHeight { get { return content == "" ? 0f : (content.Count(c => c == '\n') + 1) * lineHeight; } }
 
         public TMP_TextInfo textInfo
         {
@@ -253,7 +253,7 @@ namespace TMPro
             {
                 return new TMP_TextInfo
                 {
-                    linkInfo = Regex.Matches(value, "<link=\"([^\"]*)\">").Select(m => new TMP_LinkInfo { id = m.Groups[1].Value }).ToArray()
+                    linkInfo = Regex.Matches(content, "<link=\"([^\"]*)\">").Select(m => new TMP_LinkInfo { id = m.Groups[1].Value }).ToArray()
                 };
             }
         }
