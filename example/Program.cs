@@ -31,29 +31,29 @@ public static class Program
     // Runs one command and returns what it prints besides the log.
     public static string Run(string line)
     {
-        string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (w.Length == 0) return "";
-        bool right = w.Length > 1 && w[1] == "right";
-        switch (w[0])
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return "";
+        bool right = words.Length > 1 && words[1] == "right";
+        switch (words[0])
         {
-            case "wait": Wait(Number(w[1])); return "";
+            case "wait": Wait(Number(words[1])); return "";
             case "key":
-                if (!Enum.TryParse(w[1], out KeyCode key)) return "no key " + w[1] + "\n";
+                if (!Enum.TryParse(words[1], out KeyCode key)) return "no key " + words[1] + "\n";
                 Engine.Key(key);
                 Engine.Frame(FrameTime);
                 return "";
-            case "point": return Point(w);
+            case "point": return Point(words);
             case "down": Mouse(right ? 1 : 0, true); return "";
             case "up": Mouse(right ? 1 : 0, false); return "";
             case "click":
-                string missing = Point(w);
+                string missing = Point(words);
                 if (missing != "") return missing;
                 Mouse(0, true);
                 Mouse(0, false);
                 return "";
             case "show": return Show();
         }
-        return "unknown command: " + w[0] + "\n";
+        return "unknown command: " + words[0] + "\n";
     }
 
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
@@ -70,11 +70,11 @@ public static class Program
     }
 
     // point NAME [FX FY]: to a point of the object's rect (default the centre), for one frame.
-    static string Point(string[] w)
+    static string Point(string[] words)
     {
-        GameObject go = Find(w[1]);
-        if (go == null) return "no active object " + w[1] + "\n";
-        float fx = w.Length > 3 ? Number(w[2]) : 0.5f, fy = w.Length > 3 ? Number(w[3]) : 0.5f;
+        GameObject go = Find(words[1]);
+        if (go == null) return "no active object " + words[1] + "\n";
+        float fx = words.Length > 3 ? Number(words[2]) : 0.5f, fy = words.Length > 3 ? Number(words[3]) : 0.5f;
         RectTransform rt = (RectTransform)go.transform;
         Rect r = rt.rect;
         Engine.Pointer((Vector2)rt.position + new Vector2(r.xMin + fx * r.width, r.yMin + fy * r.height));

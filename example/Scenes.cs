@@ -182,21 +182,21 @@ public static class Scenes
     static DesktopWindow Window(string name, string key, Transform desk, string title,
         float x, float y, float w, float h, UnityAction close = null)
     {
-        DesktopWindow dw = MakeImage(name, desk, Panel, x, y, w, h).gameObject.AddComponent<DesktopWindow>();
-        Image bar = MakeImage(key + "TitleBar", dw.transform, Bar, 0, 0, 0, 0);
+        DesktopWindow window = MakeImage(name, desk, Panel, x, y, w, h).gameObject.AddComponent<DesktopWindow>();
+        Image bar = MakeImage(key + "TitleBar", window.transform, Bar, 0, 0, 0, 0);
         Anchor(RectOf(bar), Vector(0, 1), Vector(1, 1), Vector(0.5f, 0), Vector(0, 40));
         Text(key + "Title", bar.transform, title, (w - 100) / 2, 20, w - 120, 36);
-        MakeButton(key + "Maximize", bar.transform, "□", w - 70, 20, 36, 32, dw.OnMaximize);
-        if (close == null) close = dw.OnClose;
+        MakeButton(key + "Maximize", bar.transform, "□", w - 70, 20, 36, 32, window.OnMaximize);
+        if (close == null) close = window.OnClose;
         MakeButton(key + "Close", bar.transform, "×", w - 25, 20, 36, 32, close);
-        dw.titleBar = RectOf(bar);
-        dw.gameObject.SetActive(false);
-        return dw;
+        window.titleBar = RectOf(bar);
+        window.gameObject.SetActive(false);
+        return window;
     }
 
-    static TMP_Text TitleOf(DesktopWindow w)
+    static TMP_Text TitleOf(DesktopWindow window)
     {
-        return w.titleBar.GetComponentInChildren<TMP_Text>(true);
+        return window.titleBar.GetComponentInChildren<TMP_Text>(true);
     }
 
     static Sounds MakeSounds(Transform parent)
@@ -301,12 +301,12 @@ public static class Scenes
         // ----- desktop -----
         GameObject desktop = MakeFullImage("Desktop", c, new Color(0.12f, 0.3f, 0.35f, 1f)).gameObject;
         Transform desk = desktop.transform;
-        DesktopController dc = desktop.AddComponent<DesktopController>();
+        DesktopController desktopController = desktop.AddComponent<DesktopController>();
 
-        Button camIcon = MakeButton("CamerasFolder", desk, "Камеры", 90, 990, 140, 100, delegate { dc.OpenFolder(0); });
-        Button talkIcon = MakeButton("InterrogationsFolder", desk, "Допросы", 90, 870, 140, 100, delegate { dc.OpenFolder(1); });
-        Button witIcon = MakeButton("WitnessesFolder", desk, "Свидетели", 90, 750, 140, 100, delegate { dc.OpenFolder(2); });
-        Button dosIcon = MakeButton("DossiersFolder", desk, "Досье", 90, 630, 140, 100, delegate { dc.OpenFolder(3); });
+        Button camIcon = MakeButton("CamerasFolder", desk, "Камеры", 90, 990, 140, 100, delegate { desktopController.OpenFolder(0); });
+        Button talkIcon = MakeButton("InterrogationsFolder", desk, "Допросы", 90, 870, 140, 100, delegate { desktopController.OpenFolder(1); });
+        Button witIcon = MakeButton("WitnessesFolder", desk, "Свидетели", 90, 750, 140, 100, delegate { desktopController.OpenFolder(2); });
+        Button dosIcon = MakeButton("DossiersFolder", desk, "Досье", 90, 630, 140, 100, delegate { desktopController.OpenFolder(3); });
         Button msgIcon = MakeButton("MessengerIcon", desk, "Мессенджер", 90, 510, 140, 100, messenger.OnIconClick);
         MakeButton("NotebookIcon", desk, "Блокнот", 90, 390, 140, 100, openNb.onNoteBookClick);
         Button verdictIcon = MakeButton("VerdictButton", desk, "Вердикт", 90, 270, 140, 100, verdict.OnVerdictClick);
@@ -337,76 +337,76 @@ public static class Scenes
         string[] camLabels = { "Camera1File", "Camera2File", "NewCameraFile" };
         GameObject[] folders = new GameObject[4];
         GameObject newFile = null;
-        folders[0] = Folder("CamerasWindow", "Cameras", desk, "Камеры", dc);
+        folders[0] = Folder("CamerasWindow", "Cameras", desk, "Камеры", desktopController);
         for (int i = 0; i < 3; i++)
         {
             VideoData v = cams[i];
             Button b = FileButton(camLabels[i], folders[0], i, v.cameraName, delegate { player.OpenCamera(v); });
             if (i == 2) newFile = b.gameObject;
         }
-        folders[1] = Folder("InterrogationsWindow", "Interrogations", desk, "Допросы", dc);
+        folders[1] = Folder("InterrogationsWindow", "Interrogations", desk, "Допросы", desktopController);
         for (int i = 0; i < 3; i++)
         {
             InterrogationData d = talks[i];
             FileButton("Interrogation" + (i + 1) + "File", folders[1], i, "Допрос: " + d.suspectName, delegate { player.OpenInterrogation(d); });
         }
-        folders[2] = Folder("WitnessesWindow", "Witnesses", desk, "Свидетели", dc);
+        folders[2] = Folder("WitnessesWindow", "Witnesses", desk, "Свидетели", desktopController);
         for (int i = 0; i < 2; i++)
         {
             WitnessData w = witnesses[i];
             FileButton("Witness" + (i + 1) + "File", folders[2], i, w.witnessName, delegate { witness.OpenWitness(w); });
         }
-        folders[3] = Folder("DossiersWindow", "Dossiers", desk, "Досье", dc);
+        folders[3] = Folder("DossiersWindow", "Dossiers", desk, "Досье", desktopController);
         for (int i = 0; i < 3; i++)
         {
             SuspectData s = suspects[i];
             FileButton("Suspect" + (i + 1) + "File", folders[3], i, s.fullName, delegate { dossier.OpenDossier(s); });
         }
-        Set(dc, "folderWindows", folders);
+        Set(desktopController, "folderWindows", folders);
 
         // player window: camera footage and interrogations
-        Transform pw = playerGo.transform;
-        GameObject screen = MakeImage("Screen", pw, Color.black, 480, 470, 920, 540).gameObject;
+        Transform playerTransform = playerGo.transform;
+        GameObject screen = MakeImage("Screen", playerTransform, Color.black, 480, 470, 920, 540).gameObject;
         VideoPlayer screenPlayer = screen.AddComponent<VideoPlayer>();
-        TMP_Text clock = Text("ClockText", pw, "", 180, 715, 300, 36);
-        GameObject timeline = Make("Timeline", pw, 480, 165, 920, 30);
+        TMP_Text clock = Text("ClockText", playerTransform, "", 180, 715, 300, 36);
+        GameObject timeline = Make("Timeline", playerTransform, 480, 165, 920, 30);
         GameObject sliderGo = Full("TimelineSlider", timeline.transform);
         MakeImage(sliderGo, new Color(0.4f, 0.4f, 0.45f, 0.6f));
         Slider slider = sliderGo.AddComponent<Slider>();
-        Button playPause = MakeButton("PlayPauseButton", pw, null, 60, 100, 60, 60, controls.OnPlayPauseClick);
+        Button playPause = MakeButton("PlayPauseButton", playerTransform, null, 60, 100, 60, 60, controls.OnPlayPauseClick);
         Image playIcon = MakeFullImage("PlayPauseIcon", playPause.transform, Color.white);
         playIcon.raycastTarget = false;
-        TMP_Text timeText = Text("TimeText", pw, "", 220, 100, 220, 40);
-        Button examine = MakeButton("ExamineButton", pw, "Изучить кадр", 560, 100, 200, 56, moments.OnExamineClick);
-        Button back = MakeButton("BackButton", pw, "Назад", 800, 100, 200, 56, moments.OnBackClick);
-        GameObject subtitlePanel = MakeImage("SubtitlePanel", pw, new Color(0f, 0f, 0f, 0.7f), 480, 250, 880, 80).gameObject;
+        TMP_Text timeText = Text("TimeText", playerTransform, "", 220, 100, 220, 40);
+        Button examine = MakeButton("ExamineButton", playerTransform, "Изучить кадр", 560, 100, 200, 56, moments.OnExamineClick);
+        Button back = MakeButton("BackButton", playerTransform, "Назад", 800, 100, 200, 56, moments.OnBackClick);
+        GameObject subtitlePanel = MakeImage("SubtitlePanel", playerTransform, new Color(0f, 0f, 0f, 0.7f), 480, 250, 880, 80).gameObject;
         TMP_Text subtitle = FullText("SubtitleText", subtitlePanel.transform, "");
         subtitlePanel.SetActive(false);
-        Button markButton = MakeButton("MarkButton", pw, "Отметить реплику", 700, 35, 320, 50, interrogation.OnMarkClick);
+        Button markButton = MakeButton("MarkButton", playerTransform, "Отметить реплику", 700, 35, 320, 50, interrogation.OnMarkClick);
 
         // witness window
-        Transform ww = witDw.transform;
-        TMP_Text witName = Text("WitnessName", ww, "", 400, 650, 760, 40);
-        GameObject view = MakeImage("StatementView", ww, Paper, 400, 320, 760, 580).gameObject;
+        Transform witnessTransform = witDw.transform;
+        TMP_Text witName = Text("WitnessName", witnessTransform, "", 400, 650, 760, 40);
+        GameObject view = MakeImage("StatementView", witnessTransform, Paper, 400, 320, 760, 580).gameObject;
         GameObject box = Make("StatementBox", view.transform, 0, 0, 0, 0);
         TopStretch((RectTransform)box.transform, 20, 100);
         TMP_Text statement = FullText("StatementText", box.transform, "", Color.black);
         statement.raycastTarget = true;
 
         // dossier window
-        Transform dw = dosDw.transform;
-        Image photo = MakeImage("Photo", dw, new Color(0.5f, 0.5f, 0.5f, 1f), 150, 510, 220, 280);
-        TMP_Text dosName = Text("DossierName", dw, "", 530, 630, 480, 50);
-        TMP_Text dosInfo = Text("DossierInfo", dw, "", 530, 470, 480, 260);
-        TMP_Text dosNotes = Text("DossierNotes", dw, "", 400, 220, 740, 200);
-        MakeButton("DossierCloseButton", dw, "Закрыть", 400, 50, 220, 56, dossier.Close);
+        Transform dossierTransform = dosDw.transform;
+        Image photo = MakeImage("Photo", dossierTransform, new Color(0.5f, 0.5f, 0.5f, 1f), 150, 510, 220, 280);
+        TMP_Text dosName = Text("DossierName", dossierTransform, "", 530, 630, 480, 50);
+        TMP_Text dosInfo = Text("DossierInfo", dossierTransform, "", 530, 470, 480, 260);
+        TMP_Text dosNotes = Text("DossierNotes", dossierTransform, "", 400, 220, 740, 200);
+        MakeButton("DossierCloseButton", dossierTransform, "Закрыть", 400, 50, 220, 56, dossier.Close);
 
         // messenger window
         DesktopWindow msgDw = Window("MessengerWindow", "Messenger", desk, "Мессенджер", 1370, 520, 1000, 760);
         GameObject msgWindow = msgDw.gameObject;
         msgWindow.SetActive(true);
-        Transform mw = msgWindow.transform;
-        GameObject contacts = Make("Contacts", mw, 150, 380, 280, 720);
+        Transform messengerTransform = msgWindow.transform;
+        GameObject contacts = Make("Contacts", messengerTransform, 150, 380, 280, 720);
         Layout(contacts, 0, 4);
         Button[] contactButtons = new Button[8];
         GameObject[] contactBadges = new GameObject[8];
@@ -415,27 +415,27 @@ public static class Scenes
         {
             int k = i;
             contactButtons[i] = MakeButton("Contact" + i, contacts.transform, storyData.chatName[i], 140, 680 - i * 84, 280, 80, delegate { messenger.OnContactClick(k); });
-            Image cb = MakeImage("Contact" + i + "Badge", contactButtons[i].transform, Red, 250, 40, 36, 36);
-            contactBadges[i] = cb.gameObject;
-            contactBadgeTexts[i] = FullText("Contact" + i + "BadgeText", cb.transform, "0");
+            Image contactBadge = MakeImage("Contact" + i + "Badge", contactButtons[i].transform, Red, 250, 40, 36, 36);
+            contactBadges[i] = contactBadge.gameObject;
+            contactBadgeTexts[i] = FullText("Contact" + i + "BadgeText", contactBadge.transform, "0");
         }
-        TMP_Text chatTitle = Text("ChatTitle", mw, "", 640, 710, 680, 40);
-        TMP_Text status = Text("StatusText", mw, "", 640, 675, 680, 30);
+        TMP_Text chatTitle = Text("ChatTitle", messengerTransform, "", 640, 710, 680, 40);
+        TMP_Text status = Text("StatusText", messengerTransform, "", 640, 675, 680, 30);
         GameObject[] chatViews = new GameObject[8];
         RectTransform[] chatLists = new RectTransform[8];
         ScrollRect[] chatScrolls = new ScrollRect[8];
         for (int i = 0; i < 8; i++)
         {
-            GameObject cv = MakeImage("Chat" + i + "View", mw, Dark, 640, 390, 680, 540).gameObject;
-            chatViews[i] = cv;
-            chatScrolls[i] = cv.AddComponent<ScrollRect>();
-            GameObject list = Make("Chat" + i + "List", cv.transform, 0, 0, 0, 0);
+            GameObject chatView = MakeImage("Chat" + i + "View", messengerTransform, Dark, 640, 390, 680, 540).gameObject;
+            chatViews[i] = chatView;
+            chatScrolls[i] = chatView.AddComponent<ScrollRect>();
+            GameObject list = Make("Chat" + i + "List", chatView.transform, 0, 0, 0, 0);
             TopStretch((RectTransform)list.transform, 20, 0);
             Layout(list, 10, 8);
             chatLists[i] = (RectTransform)list.transform;
         }
-        TMP_Text typing = Text("TypingText", mw, "", 640, 100, 680, 30);
-        GameObject replyPanel = MakeImage("ReplyPanel", mw, Panel, 640, 45, 680, 70).gameObject;
+        TMP_Text typing = Text("TypingText", messengerTransform, "", 640, 100, 680, 30);
+        GameObject replyPanel = MakeImage("ReplyPanel", messengerTransform, Panel, 640, 45, 680, 70).gameObject;
         Button[] replies = new Button[2];
         for (int i = 0; i < 2; i++)
         {
@@ -517,9 +517,9 @@ public static class Scenes
         MakeButton("PauseMainMenuButton", pauseMain.transform, "Главное меню", 960, 480, 480, 80, pause.OnMainMenu);
         MakeButton("PauseQuitButton", pauseMain.transform, "Выйти из игры", 960, 370, 480, 80, pause.OnQuit);
         GameObject pauseSettings = Full("PauseSettings", pausePanel.transform);
-        Slider pMusic = MakeSlider("PauseMusicSlider", pauseSettings.transform, "Музыка", 700, pause.OnMusicChanged);
-        Slider pSfx = MakeSlider("PauseSfxSlider", pauseSettings.transform, "Звуки", 600, pause.OnSfxChanged);
-        Toggle pFull = MakeToggle("PauseFullscreenToggle", pauseSettings.transform, "Полный экран", 480, pause.OnFullscreenChanged);
+        Slider pauseMusic = MakeSlider("PauseMusicSlider", pauseSettings.transform, "Музыка", 700, pause.OnMusicChanged);
+        Slider pauseSfx = MakeSlider("PauseSfxSlider", pauseSettings.transform, "Звуки", 600, pause.OnSfxChanged);
+        Toggle pauseFullscreen = MakeToggle("PauseFullscreenToggle", pauseSettings.transform, "Полный экран", 480, pause.OnFullscreenChanged);
         MakeButton("PauseBackButton", pauseSettings.transform, "Назад", 960, 340, 400, 80, pause.OnBack);
         pauseSettings.SetActive(false);
 
@@ -586,7 +586,7 @@ public static class Scenes
         intro.fadeOverlay = fade; intro.titleGroup = titleGroup; intro.messenger = messenger; intro.playVideo = true;
 
         pause.pausePanel = pausePanel; pause.mainPanel = pauseMain; pause.settingsPanel = pauseSettings;
-        pause.musicSlider = pMusic; pause.sfxSlider = pSfx; pause.fullscreenToggle = pFull; pause.videoPlayers = players;
+        pause.musicSlider = pauseMusic; pause.sfxSlider = pauseSfx; pause.fullscreenToggle = pauseFullscreen; pause.videoPlayers = players;
 
         verdict.data = VerdictCase(); verdict.verdictButton = verdictIcon; verdict.confirmPanel = confirm;
         verdict.verdictPanel = verdictPanel;
@@ -604,11 +604,11 @@ public static class Scenes
     }
 
     // A folder window (bottom strip of the desktop); closing it also tells the controller.
-    static GameObject Folder(string name, string key, Transform desk, string title, DesktopController dc)
+    static GameObject Folder(string name, string key, Transform desk, string title, DesktopController desktopController)
     {
-        DesktopWindow w = null;
-        w = Window(name, key, desk, title, 510, 115, 660, 190, delegate { w.OnClose(); dc.CloseFolder(); });
-        return w.gameObject;
+        DesktopWindow window = null;
+        window = Window(name, key, desk, title, 510, 115, 660, 190, delegate { window.OnClose(); desktopController.CloseFolder(); });
+        return window.gameObject;
     }
 
     static Button FileButton(string name, GameObject folder, int index, string label, UnityAction open)
@@ -618,7 +618,7 @@ public static class Scenes
 
     // ---------- the case ----------
 
-    const string Inv = "Следователь";
+    const string Investigator = "Следователь";
 
     static SuspectData Suspect(string name, string[] values, string notes)
     {
@@ -690,7 +690,7 @@ public static class Scenes
         d.lineEnd = end;
         d.lineText = text;
         d.lineSpeaker = new string[text.Length];
-        for (int i = 0; i < text.Length; i++) d.lineSpeaker[i] = i % 2 == 0 ? Inv : suspect;
+        for (int i = 0; i < text.Length; i++) d.lineSpeaker[i] = i % 2 == 0 ? Investigator : suspect;
         return d;
     }
 
@@ -742,7 +742,7 @@ public static class Scenes
     {
         return new WitnessData[]
         {
-            Statement("Соседка", new[] { Inv, "Соседка", Inv, "Соседка", "Соседка" }, new[]
+            Statement("Соседка", new[] { Investigator, "Соседка", Investigator, "Соседка", "Соседка" }, new[]
             {
                 "Что вы видели вечером 31 октября?",
                 "Около девяти у подъезда курил мужчина в тёмной куртке. Он там всегда курит.",
@@ -750,7 +750,7 @@ public static class Scenes
                 "Потом пришла женщина в красном шарфе и поднялась к Марине.",
                 "Утром у двери Марины стояла тыква. Вырезанная, со свечой."
             }),
-            Statement("Курьер", new[] { Inv, "Курьер", Inv, "Курьер" }, new[]
+            Statement("Курьер", new[] { Investigator, "Курьер", Investigator, "Курьер" }, new[]
             {
                 "Вы доставляли заказы в этот дом ночью?",
                 "Да, около полуночи, коробку на третий этаж.",
