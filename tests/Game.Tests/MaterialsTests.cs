@@ -10,7 +10,7 @@ using static Play;
 public class MaterialsTests
 {
     // The desktop after the senior investigator's reply, when the folders are shown.
-    static void Desk()
+    static void Materials()
     {
         Play.Materials();
         Has(Show(), "[CamerasFolder]");
@@ -24,7 +24,7 @@ public class MaterialsTests
     [Fact]
     public void CameraFootageMarksPlayedMomentsAndExaminedZonesGoToTheNotebook()
     {
-        Desk();
+        Materials();
         // scrubbed through moment 1 and past the rest: no mark
         Play.Do("click CamerasFolder", "click Camera1File", "wait 1", "point TimelineSlider 0.05 0.5", "down",
             "point TimelineSlider 0.4 0.5", "point TimelineSlider 0.9 0.5", "up", "wait 1");
@@ -56,7 +56,7 @@ public class MaterialsTests
     [Fact]
     public void VideoControlsPlayPauseSeekAndRestartAtTheEnd()
     {
-        Desk();
+        Materials();
         Has(Show("click CamerasFolder", "click Camera1File", "wait 2"), "TimeText: 00:02 / 01:00", "[TimelineSlider 0.03]");
         Assert.Equal("pause", Sprite("PlayPauseIcon"));
         Has(Show("click PlayPauseButton", "wait 1"), "TimeText: 00:02 / 01:00");
@@ -72,7 +72,7 @@ public class MaterialsTests
     [Fact]
     public void InterrogationShowsSubtitlesAndMarksTheSuspectsLines()
     {
-        Desk();
+        Materials();
         string s = Show("click InterrogationsFolder", "click Interrogation1File", "wait 4");
         Has(s, "PlayerTitle: Допрос: Глеб Воронов", "SubtitleText: Следователь: Где вы были вечером 31 октября?");
         Lacks(s + Play.Do("click MarkButton"), "[MarkButton]", "Реплика отмечена");
@@ -93,7 +93,7 @@ public class MaterialsTests
     [Fact]
     public void WitnessStatementHighlightsAndMarksLines()
     {
-        Desk();
+        Materials();
         string s = Show("click WitnessesFolder", "click Witness1File", "point StatementText 0.5 0.9", "wait 0.1", "click StatementText 0.5 0.9");
         Has(s, "WitnessName: Соседка", "StatementText: <link=\"0\"><b>Следователь:</b> Что вы видели");
         Lacks(s, "<mark", "Показание отмечено");
@@ -117,7 +117,7 @@ public class MaterialsTests
     [Fact]
     public void DossierShowsTheSuspectsCardAndCloses()
     {
-        Desk();
+        Materials();
         Has(Show("click DossiersFolder", "click Suspect2File"), "DossierTitle: Досье - Ирина Ланская", "DossierName: Ирина Ланская",
             "DossierInfo: <b>Дата рождения:</b> 07.11.1991\n<b>Пол:</b> женский\n<b>Рост:</b> 168 см\n<b>Вес:</b> -\n" +
             "<b>Место работы:</b> студия йоги «Лотос»\n<b>Особые приметы:</b> -\nDossierNotes: Знакома");
@@ -139,7 +139,7 @@ public class MaterialsTests
     {
         Play.MainMenu();
         Lacks(Show("click NewGameButton", "wait 2", "key Tab"), "NotebookTitle");
-        Desk();
+        Materials();
         Stats stats = Play.Get<Stats>("Stats");
         Has(Show("key Tab"), "PageText: 1 / 1");
         Lacks(Show("key Tab") + Show("key Escape", "key Tab", "key Escape"), "NotebookTitle");
@@ -170,7 +170,7 @@ public class MaterialsTests
     [Fact]
     public void NotebookIsLockedWhileTheLightIsOut()
     {
-        Desk();
+        Materials();
         Light2D light = Play.Get<Light2D>("RoomLight");
         for (int i = 0; i < 800 && light.intensity == 1f; i++) Play.Do("wait 1");
         Assert.True(light.intensity < 1f);
@@ -181,7 +181,7 @@ public class MaterialsTests
     [Fact]
     public void CameraClockFollowsAnchorsThenRealTimeAndWrapsPastMidnight()
     {
-        Desk();
+        Materials();
         // after the last anchor (40 s, 21:20) real time, not the segment's rate
         Has(Show("click CamerasFolder", "click Camera1File", "wait 55"), "ClockText: 31.10  21:20");
         // a single anchor, 23:59:30, runs on past midnight
@@ -195,7 +195,7 @@ public class MaterialsTests
     [Fact]
     public void NotebookPagesKeepTallCardsAloneAndThePageInRange()
     {
-        Desk();
+        Materials();
         MarkSix();
         Has(Show("click NextButton"), "PageText: 2 / 2");
         Has(Show("click EntryCross", "wait 0.1"), "PageText: 1 / 1");
@@ -211,7 +211,7 @@ public class MaterialsTests
     [Fact]
     public void ExamineShowsOnlyTheCurrentMomentsZonesNotYetFound()
     {
-        Desk();
+        Materials();
         Has(Play.Do("click CamerasFolder", "click Camera1File", "wait 3", "click ExamineButton", "point Zone(Clone)"), "no active object Zone(Clone)");
         Has(Play.Do("click BackButton", "click PlayPauseButton", "wait 7", "click ExamineButton", "click Zone(Clone)"), "Улика найдена");
         Has(Play.Do("click Camera1File", "wait 10", "click ExamineButton", "point Zone(Clone)"), "no active object Zone(Clone)");
